@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CyveTix.Facebook
+{
+    /// <summary>
+    /// Empty component. It only provides an attachable script type.
+    /// </summary>
+    public class FacebookTracker : MonoBehaviour
+    {
+    }
+}
