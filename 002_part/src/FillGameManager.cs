@@ -5,15 +5,10 @@ using UnityEngine.Tilemaps;
 
 using CyveTix.Audio;
 using CyveTix.Game;
-using CyveTix.Game.Ad;
 using CyveTix.Game.UI;
 using CyveTix.Game.Asset;
 using CyveTix.Game.Utility;
-using CyveTix.Game.UI.Utility;
-using CyveTix.Game.Community;
 using CyveTix.Game.CrossPromotion;
-
-using GameAnalyticsSDK;
 
 using UnityEngine.SceneManagement;
 using System;
@@ -106,7 +101,7 @@ public class FillGameManager : GameStateManager
         GameTimeUtility.TimeChanged += TimeChanged;
         GameTimeUtility.TimeLimit += TimeLimit;
 
-        GameTimeUtility.Init(limit, TimeSpan.Zero, GameTimeUtility.TimeState.DownLimit);
+        GameTimeUtility.Init(limit, TimeSpan.Zero, GameTimeUtility.TimeState.DecreaseToLimit);
 
         // Minutes is the minutes component, not the total. A limit of 180 s shows "3:00".
         textLTime.SetText(0, limit.Minutes.ToString("0") + ":" + limit.Seconds.ToString("00"));
@@ -278,7 +273,7 @@ public class FillGameManager : GameStateManager
 
     private void TimeLimit(TimeSpan limit)
     {
-        HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.Block, HapticFeedbackLevel.Heavy);
+        HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.HEAVY, HapticFeedbackLevel.GameMin);
 
         StartCoroutine(WaitForTasksEnded(1));
     }
@@ -302,7 +297,7 @@ public class FillGameManager : GameStateManager
         info.Add("time", GameSettings.MatchTime.ToString());
         info.Add("rotate", AllowRotation.ToString());
 
-        UISimpleDialogGroup.Instance.Show("info", info, delegate
+        UISimpleDialogGroup.Instance.Show("info", info, delegate ()
         {
             GameState = GameState.GameBegan;
         });
@@ -541,7 +536,7 @@ public class FillGameManager : GameStateManager
 
     public Color GetColorWithType(int type)
     {
-        return palette.GetBrighterColor(type);
+        return palette.GetBrighterColor(type, 0.2f);
     }
 
     /// <summary>
@@ -637,7 +632,7 @@ public class FillGameManager : GameStateManager
     {
         AudioManager.PlaySoundAfterDelay("no_moves",0.2f);
 
-        HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.Block, HapticFeedbackLevel.Heavy);
+        HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.HEAVY, HapticFeedbackLevel.GameMin);
         ShowNotify("Out Of Moves");
     }
 
@@ -813,7 +808,7 @@ public class FillGameManager : GameStateManager
              }
 
                 // The final score is submitted only once the result dialog is closed.
-                UISimpleDialogGroup.Instance.Show("result", info, delegate
+                UISimpleDialogGroup.Instance.Show("result", info, delegate ()
                 {
         
                     GameScoreUtility.Submit(ReportFinalScore);

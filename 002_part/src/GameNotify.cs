@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using TMPro;
 
-using CyveTix.Game.UI.Utility;
 
 public class GameNotify : MonoBehaviour
 {

@@ -1,9 +1,6 @@
-using CyveTix.Utility;
-
 using CyveTix.Audio;
 using CyveTix.Game;
 using CyveTix.Game.UI;
-using CyveTix.Game.UI.Utility;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -62,7 +59,7 @@ public class HelpPanel : UISimpleDialog
     /// </summary>
     public void Next()
     {
-        CyveTix.Game.Utility.HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.Selection, CyveTix.Game.Utility.HapticFeedbackLevel.Light);
+        CyveTix.Game.Utility.HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.LIGHT, CyveTix.Game.Utility.HapticFeedbackLevel.Menu);
 
         AudioManager.PlaySound("button");
 
@@ -77,7 +74,7 @@ public class HelpPanel : UISimpleDialog
 
     public override void Close()
     {
-        CyveTix.Game.Utility.HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.Impact, CyveTix.Game.Utility.HapticFeedbackLevel.Light);
+        CyveTix.Game.Utility.HapticFeedback.Instance.vibrate(CyveTix.Game.Utility.HapticFeedbackType.MEDIUM, CyveTix.Game.Utility.HapticFeedbackLevel.Menu);
 
         AudioManager.PlaySound("button");
 

@@ -145,7 +145,7 @@ public class ResultPanel : UISimpleDialog
             r.Value=resultValues[index].ToString("n0", new CultureInfo("en-US"));
             index++;
 
-            HapticFeedback.Instance.vibrate(HapticFeedbackType.selection, HapticFeedbackLevel.normal);
+            HapticFeedback.Instance.vibrate(HapticFeedbackType.LIGHT, HapticFeedbackLevel.GameMax);
         }
         else
         {
@@ -157,7 +157,7 @@ public class ResultPanel : UISimpleDialog
 
             CancelInvoke("InvokedResult");
 
-            HapticFeedback.Instance.vibrate(HapticFeedbackType.impact, HapticFeedbackLevel.normal);
+            HapticFeedback.Instance.vibrate(HapticFeedbackType.MEDIUM, HapticFeedbackLevel.GameMax);
 
             // Moving index to count + 1 ends the loop in Close and sends the next Close to the
             // hide branch.

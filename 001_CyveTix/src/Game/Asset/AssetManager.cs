@@ -63,6 +63,25 @@ namespace CyveTix.Game.Asset
             Resources.UnloadUnusedAssets();
         }
 
+        private T _Get<T>(string name) where T : UnityEngine.Object
+        {
+            return _Get<T>(name, name);
+        }
+
+        private T _Get<T>(string name, string path) where T : UnityEngine.Object
+        {
+            if (!assetList.ContainsKey(name))
+            {
+                T asset = Resources.Load<T>(path);
+                if (asset == null)
+                {
+                    return null;
+                }
+                assetList.Add(name, asset);
+            }
+            return assetList[name] as T;
+        }
+
         //  Static
 
         public static T Get<T>(string name) where T : UnityEngine.Object

@@ -398,7 +398,7 @@ namespace CyveTix.Game.Data
                 StatisticsData info = GameStatistics.GetStatisticsData(item.Id);
                 if (info != null)
                 {
-                    if (info.CalculationType == StatisticsCalculationMethod.None)
+                    if (info.CalculationType == ValueCalculation.None)
                     {
                         if (!info.HasGroup)
                         {

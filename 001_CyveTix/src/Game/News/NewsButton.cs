@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using CyveTix.Game.Utility;
 
 namespace CyveTix.Game.News
 {
@@ -17,12 +18,12 @@ namespace CyveTix.Game.News
             mTextName.text = link.Name;
         }
 
-        /// <summary>
-        /// Has no body, so pressing the button does nothing.
-        /// </summary>
         public void OpenLink()
         {
-
+            if (!string.IsNullOrEmpty(newsLink.AppId))
+                StoreUtility.OpenStore(newsLink.AppId);
+            else
+                StoreUtility.OpenLink(newsLink.Url);
         }
     }
 }

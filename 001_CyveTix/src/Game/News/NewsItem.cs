@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 using CyveTix.Game.Data;
-using CyveTix.Game.Popup;
 using CyveTix.Game.Utility;
 using TMPro;
 

@@ -1,10 +1,8 @@
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using TMPro;
 
 using CyveTix.Game.Data;
-using CyveTix.Game.Popup;
 using CyveTix.Game.Utility;
 
 namespace CyveTix.Game.News

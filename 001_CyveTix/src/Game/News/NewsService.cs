@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 using CyveTix.Game.Data;
-using CyveTix.Game.Popup;
 using CyveTix.Game.Utility;
 using TMPro;
 
@@ -214,9 +212,9 @@ namespace CyveTix.Game.News
         {
             string AppVersion = Application.version.Replace(',', '.');
             Debug.Log("NewsService.IsValidVersion Application.version: " + AppVersion);
-            var _min = new Version(min);
-            var _max = new Version(max);
-            var app = new Version(AppVersion);
+            var _min = new System.Version(min);
+            var _max = new System.Version(max);
+            var app = new System.Version(AppVersion);
 
             // Inclusive range. With min "1.0" and max "1.5", the app version 1.5 passes.
             return (app >= _min && app <= _max);

@@ -20,6 +20,8 @@ namespace CyveTix.Game.UI
 
         void Awake()
         {
+            rectTransform = GetComponent<RectTransform>();
+            StartCoroutine(CheckForChange());
         }
 
         /// <summary>

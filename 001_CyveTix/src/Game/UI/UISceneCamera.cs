@@ -216,6 +216,19 @@ namespace CyveTix.Game.UI
 
         private void Update()
         {
+            if (Input.GetKeyDown(KeyCode) && !takingShots)
+            {
+                takingShots = true;
+                if (ShotCount > 1)
+                {
+                    shotCount = 0;
+                    InvokeRepeating("TakeScreenshot", ShotDelay, ShotRepeatTime);
+                }
+                else
+                {
+                    Invoke("TakeScreenshot", ShotDelay);
+                }
+            }
         }
 
         public void CreateFolder()

@@ -282,7 +282,11 @@ namespace CyveTix.Game.Utility
                 JSON data = new JSON(RemoteSettings.GetString("FanPage"));
                 if(data.HasField("id"))
                 {
-                    string id = data.ToString("id");
+                    StoreUtility.OpenStore(data.ToString("id"));
+                }
+                if(data.HasField("url"))
+                {
+                    Application.OpenURL(data.ToString("url"));
                 }
             }            
         }

@@ -13,6 +13,7 @@ namespace CyveTix.Game.Utility
 
         public void Vibrate(long[] pattern)
         {
+            HapticFeedback.Instance.vibrate(pattern, -1);
         }
     }
 }

@@ -102,7 +102,7 @@ namespace CyveTix.Game.Version
                         JSON[] versions = json.ToArray<JSON>("versions");
                         foreach(JSON ver in versions)
                         {                            
-                            store = (ver.HasField("store")) ? (StoreUtility.Store)Enum.Parse(typeof(StoreUtility.Store), ver.ToString("store")) : StoreUtility.Store.Undefined;
+                            store = (ver.HasField("store")) ? (StoreUtility.Store)Enum.Parse(typeof(StoreUtility.Store), ver.ToString("store")) : StoreUtility.Store.Unknown;
                             if (store == StoreUtility.SelectedStore)
                             {                             
                                 version_min = (ver.HasField("version_min")) ? VersionStringToInt(ver.ToString("version_min")) : 0;
