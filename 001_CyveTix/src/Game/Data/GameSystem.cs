@@ -20,7 +20,7 @@ namespace CyveTix.Game.Data
             {
                 if (string.Equals(id, val.Id))
                 {
-                    return null;
+                    return val;
                 }
             }
             return null;

@@ -23,7 +23,7 @@ namespace CyveTix.Game.Data
         {
             get
             {
-                return false;
+                return !string.IsNullOrEmpty(GroupId);
             }
         }
     }
