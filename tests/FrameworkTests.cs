@@ -40,7 +40,7 @@ namespace FrameworkTests
     }
 
     [Collection("Engine")]
-    public class AssetTests
+    public class AssetTests : IDisposable
     {
         readonly string dir = Host.TempDir();
 
@@ -49,6 +49,8 @@ namespace FrameworkTests
             EngineHost.Reset();
             Application.streamingAssetsPath = dir;
         }
+
+        public void Dispose() { Directory.Delete(dir, true); }
 
         [Fact]
         public void AssetManagerKeepsResourcesByName()
@@ -142,7 +144,7 @@ namespace FrameworkTests
     }
 
     [Collection("Engine")]
-    public class ScreenshotTests
+    public class ScreenshotTests : IDisposable
     {
         readonly string dir = Host.TempDir();
         readonly UISceneCamera shots;
@@ -163,6 +165,8 @@ namespace FrameworkTests
             shots.ResolutionList.Add(new UISceneCamera.AspectRatio { Aspect = "16:9" });
             shots.ResolutionList.Add(tall);
         }
+
+        public void Dispose() { Directory.Delete(dir, true); }
 
         static void AssertPng(string path, int width, int height)
         {

@@ -84,6 +84,7 @@ namespace UnityEngine
             building = 0;
             Time.Reset();
             SceneManager.Reset();
+            AssetBundle.Reset();
         }
 
         public static void Frame(float deltaTime)
