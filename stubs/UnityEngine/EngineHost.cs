@@ -67,8 +67,10 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets what the host registered; time goes back to 0.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parentField == null) DestroyNow(go);
+            // Again for objects made by OnDisable/OnDestroy on the way (a lazy singleton's Instance).
+            for (int pass = 0; pass < 4 && objects.Exists(g => !g.destroyed); pass++)
+                foreach (GameObject go in objects.ToArray())
+                    if (!go.destroyed && go.transform.parentField == null) DestroyNow(go);
             objects.Clear();
             pendingStart.Clear();
             coroutines.Clear();
@@ -403,6 +405,11 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
+            if (!owner.go.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
             Coroutine c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
