@@ -183,7 +183,7 @@ public static class GameScenes
 
         manager.pointArea = UI("PointArea", canvasRect);
         RectTransform point = UI("Point", EngineHost.Prefab("PointPrefab").transform);
-        Clips(point.gameObject, "ShowPoint", PointClip, "DeletePoint");
+        Clips(point.gameObject, "ShowPoint", PointClip, "DeletePoint").SetDefaultState("ShowPoint");
         manager.pointPrefab = point.gameObject.AddComponent<ShowPoint>();
         manager.pointPrefab.pointText = Text("Text", point);
 

@@ -68,11 +68,11 @@ public class Picker : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointer
     /// <summary>
     /// Every pawn with a Type must land inside the board on a cell without a tile.
     /// </summary>
-    bool CanPlace(Vector2Int anchor, int turn)
+    bool CanPlace(Vector2Int anchor)
     {
         var game = FillGameManager.Instance;
         var bounds = game.GetBounds();
-        var cells = game.cellOptions[turn].cells;
+        var cells = game.cellOptions[rotation].cells;
 
         for (int i = 0; i < pawns.Length; i++) {
             if (pawns[i].Type >= 0) {
@@ -88,24 +88,13 @@ public class Picker : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointer
     }
 
     /// <summary>
-    /// The anchors tried are those that put some pawn on some board cell, so a piece that only
-    /// fits along the lower or left edge is found too. With rotation on, every quarter turn counts.
+    /// True when some anchor cell in the board takes every pawn with a Type.
     /// </summary>
     public bool IsItPossiblePlaceToGrid()
     {
-        var game = FillGameManager.Instance;
-        int turns = game.AllowRotation ? game.cellOptions.Length : 1;
-
-        for (int t = 0; t < turns; t++) {
-            int turn = (rotation + t) % game.cellOptions.Length;
-            var cells = game.cellOptions[turn].cells;
-
-            foreach (var p in game.GetBounds().allPositionsWithin) {
-                for (int i = 0; i < pawns.Length; i++) {
-                    if (pawns[i].Type >= 0 && CanPlace((Vector2Int)p - cells[i], turn)) {
-                        return true;
-                    }
-                }
+        foreach (var p in FillGameManager.Instance.GetBounds().allPositionsWithin) {
+            if (CanPlace((Vector2Int)p)) {
+                return true;
             }
         }
 
@@ -151,7 +140,7 @@ public class Picker : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointer
         var game = FillGameManager.Instance;
         var anchor = game.WorldToCellPosition(WorldPosition);
 
-        if (CanPlace(anchor, rotation)) {
+        if (CanPlace(anchor)) {
             var cells = game.cellOptions[rotation].cells;
 
             for (int i = 0; i < pawns.Length; i++) {

@@ -130,6 +130,7 @@ namespace UnityEngine
         }
 
         [SerializeField] Dictionary<string, Clip> clips = new Dictionary<string, Clip>();
+        [SerializeField] string defaultState;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         string state;
         float stateTime;
@@ -141,6 +142,14 @@ namespace UnityEngine
         public void SetClip(string stateName, float length, string endEvent = null)
         {
             clips[stateName] = new Clip { length = length, endEvent = endEvent };
+        }
+
+        /// <summary>Host: the state entered whenever the animator is enabled, as a controller's default state.</summary>
+        public void SetDefaultState(string stateName) { defaultState = stateName; }
+
+        void OnEnable()
+        {
+            if (defaultState != null) Play(defaultState);
         }
 
         public static int StringToHash(string name) { return name.GetHashCode(); }
