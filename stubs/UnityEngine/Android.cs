@@ -12,12 +12,6 @@ namespace UnityEngine
         /// <summary>The Java class name, or for a returned object the call that returned it.</summary>
         protected readonly string javaName;
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            javaName = className;
-            Debug.Log("AndroidJavaObject: new " + className + "(" + Format(args) + ")");
-        }
-
         private protected AndroidJavaObject(string javaName, bool quiet)
         {
             this.javaName = javaName;

@@ -103,8 +103,6 @@ namespace UnityEngine
     {
         public Object[] allAssets { get; private set; }
 
-        public Object asset { get { return allAssets.Length > 0 ? allAssets[0] : null; } }
-
         internal AssetBundleRequest(Object[] assets)
         {
             allAssets = assets;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
+    public enum AudioDataLoadState { Loaded = 2 }
 
     public sealed class AudioClip : Object
     {
@@ -29,8 +29,6 @@ namespace UnityEngine
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
-        public bool playOnAwake;
 
         float endTime = -1f;        // when what is playing ends; -1 when nothing plays
         float pausedLeft = -1f;     // time left while paused
@@ -54,8 +52,6 @@ namespace UnityEngine
                 return looping || Now < endTime;
             }
         }
-
-        public float time { get { return isPlaying && m_Clip != null ? Mathf.Repeat(m_Clip.length - (endTime - Now) * m_Pitch, m_Clip.length) : 0f; } set { } }
 
         public void Play()
         {
@@ -93,17 +89,11 @@ namespace UnityEngine
     {
         static float listenerVolume = 1f;
         public static float volume { get { return listenerVolume; } set { listenerVolume = value; } }
-        public static bool pause { get; set; }
     }
 }
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-    }
-
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
@@ -111,9 +101,5 @@ namespace UnityEngine.Audio
         public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
 
         public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name, out value); }
-
-        public bool ClearFloat(string name) { return parameters.Remove(name); }
-
-        public AudioMixerGroup[] FindMatchingGroups(string subPath) { return new[] { new AudioMixerGroup { name = subPath, audioMixer = this } }; }
     }
 }

@@ -24,25 +24,17 @@ namespace UnityEngine
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-        public Color backgroundColor { get; set; } = Color.black;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : (int)(Screen.width * rect.width); } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : (int)(Screen.height * rect.height); } }
-        public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
 
         public float aspect
         {
             get { return m_Aspect > 0 ? m_Aspect : (float)pixelWidth / pixelHeight; }
             set { m_Aspect = value; }
         }
-
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public void Render() { }
 
@@ -61,64 +53,29 @@ namespace UnityEngine
             float u = UnitsPerPixel;
             return new Vector3((position.x - c.x) / u + pixelWidth / 2f, (position.y - c.y) / u + pixelHeight / 2f, position.z - c.z);
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 s = WorldToScreenPoint(position);
-            return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-        public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float planeDistance { get; set; } = 100f;
         public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform.parent; t != null; t = t.parent)
-                    if (t.GetComponent<Canvas>() is Canvas c) root = c;
-                return root;
-            }
-        }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
         [SerializeField] bool m_Interactable = true;
-        [SerializeField] bool m_BlocksRaycasts = true;
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
-        public bool ignoreParentGroups { get; set; }
     }
 
     public struct AnimatorStateInfo
     {
         internal string stateName;
-        internal float stateLength;
-        internal float stateTime;
         public bool IsName(string name) { return stateName == name; }
-        public float length { get { return stateLength; } }
-        public float normalizedTime { get { return stateLength > 0 ? stateTime / stateLength : 1f; } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
     }
 
     public class Animator : Behaviour
@@ -166,7 +123,6 @@ namespace UnityEngine
         }
 
         public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
@@ -177,8 +133,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            clips.TryGetValue(state ?? "", out Clip clip);
-            return new AnimatorStateInfo { stateName = state, stateLength = clip != null ? clip.length : 0f, stateTime = stateTime };
+            return new AnimatorStateInfo { stateName = state };
         }
 
         internal void Tick()
@@ -192,14 +147,10 @@ namespace UnityEngine
             }
         }
 
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
     }
 
     public sealed class ParticleSystem : Component
@@ -215,38 +166,21 @@ namespace UnityEngine
         {
             internal ParticleSystem system;
             public MinMaxGradient startColor { get { return system.startColor; } set { system.startColor = value; } }
-            public float duration { get { return system.duration; } }
-            public bool loop { get { return system.loop; } set { system.loop = value; } }
         }
 
         [SerializeField] MinMaxGradient startColor = new MinMaxGradient(Color.white);
-        [SerializeField] float duration = 1f;
-        [SerializeField] bool loop;
-        bool playing;
 
         public MainModule main { get { return new MainModule { system = this }; } }
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
     }
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Material material { get; set; }
     }
 
     public sealed class SpriteRenderer : Renderer
     {
-        [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public sealed class Sprite : Object
@@ -264,9 +198,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string content;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
     }
 }

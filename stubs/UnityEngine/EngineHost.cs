@@ -417,18 +417,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine, IEnumerator e)
-        {
-            coroutines.RemoveAll(c => c.owner == owner && (c == routine || (e != null && c.stack.Contains(e))));
-            if (routine != null) routine.done = true;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in coroutines.FindAll(r => r.owner == owner)) c.done = true;
-            coroutines.RemoveAll(c => c.owner == owner);
-        }
-
         static void Step(Coroutine c)
         {
             while (c.stack.Count > 0)

@@ -21,8 +21,6 @@ namespace UnityEngine
         internal virtual string GetName() { return objectName; }
         internal virtual void SetName(string value) { objectName = value; }
 
-        public int GetInstanceID() { return id; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
         public static bool operator ==(Object a, Object b)
@@ -70,13 +68,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, null, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
-
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (Object o in EngineHost.FindObjects(typeof(T))) return (T)o;
@@ -98,8 +89,6 @@ namespace UnityEngine
         internal int sceneHandle;
         internal bool isAsset;
         Transform transformField;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, new Type[0]) { }
 
@@ -138,8 +127,6 @@ namespace UnityEngine
         }
 
         internal bool IsAsset { get { return transform.root.gameObject.isAsset; } }
-
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.SceneOf(transform.root.gameObject.sceneHandle); } }
 
         public void SetActive(bool value)
         {
@@ -238,19 +225,10 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in EngineHost.objects)
                 if (!go.destroyed && !go.IsAsset && go.activeInHierarchy && go.name == name) return go;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in EngineHost.objects)
-                if (!go.destroyed && !go.IsAsset && go.activeInHierarchy && go.tag == tag) return go;
             return null;
         }
     }
@@ -270,12 +248,9 @@ namespace UnityEngine
         internal override string GetName() { return go != null ? go.name : base.GetName(); }
         internal override void SetName(string value) { if (go != null) go.name = value; else base.SetName(value); }
 
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public bool CompareTag(string tag) { return go.CompareTag(tag); }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
@@ -308,24 +283,10 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = EngineHost.FindMethod(GetType(), methodName, 0);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutine(this, routine, null); }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, null, routine); }
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
-
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { EngineHost.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { EngineHost.CancelInvokes(this, methodName); }
         public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return EngineHost.IsInvoking(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
@@ -346,19 +307,8 @@ namespace UnityEngine
     // Inspector and serialization attributes: markers only, but SerializeField also tells
     // Instantiate which private fields a clone copies.
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
@@ -366,24 +316,12 @@ namespace UnityEngine
         public string fileName { get; set; }
         public int order { get; set; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-        }
     }
 }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5,
@@ -28,10 +27,6 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-        {
-        }
-
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
@@ -46,13 +41,6 @@ namespace UnityEngine
             {
                 pixels[y * width + x] = color;
             }
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Clamp(x, 0, width - 1);
-            y = Math.Clamp(y, 0, height - 1);
-            return pixels[y * width + x];
         }
 
         public Color[] GetPixels()
@@ -79,10 +67,6 @@ namespace UnityEngine
 
         /// <summary>Uploads to the GPU in Unity; the pixels are already kept here.</summary>
         public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
         {
         }
 

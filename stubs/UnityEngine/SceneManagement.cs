@@ -14,15 +14,6 @@ namespace UnityEngine.SceneManagement
         internal string sceneName;
 
         public string name { get { return sceneName; } }
-        public int buildIndex { get { return -1; } }
-        public bool isLoaded { get { return SceneManager.loaded.Contains(handle); } }
-        public bool IsValid() { return handle != 0; }
-        public int GetHandle() { return handle; }
-
-        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
-        public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
-        public override int GetHashCode() { return handle; }
     }
 
     public static class SceneManager
@@ -51,8 +42,6 @@ namespace UnityEngine.SceneManagement
             else names.TryGetValue(handle, out n);
             return new Scene { handle = handle, sceneName = n };
         }
-
-        public static int sceneCount { get { return loaded.Count; } }
 
         public static Scene GetActiveScene() { return SceneOf(ActiveHandle); }
 

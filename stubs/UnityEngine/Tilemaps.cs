@@ -8,7 +8,6 @@ namespace UnityEngine
     public class GridLayout : Behaviour
     {
         [SerializeField] Vector3 m_CellSize = new Vector3(1, 1, 0);
-        public Vector3 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
 
         // A tilemap's cells are its parent grid's.
         internal virtual GridLayout Layout { get { return this; } }
@@ -39,8 +38,6 @@ namespace UnityEngine.Tilemaps
 
     public class Tile : TileBase
     {
-        public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public sealed class Tilemap : GridLayout
@@ -64,11 +61,5 @@ namespace UnityEngine.Tilemaps
         {
             return tiles.TryGetValue(position, out TileBase t) ? t : null;
         }
-
-        public T GetTile<T>(Vector3Int position) where T : TileBase { return GetTile(position) as T; }
-
-        public bool HasTile(Vector3Int position) { return GetTile(position) != null; }
-
-        public void ClearAllTiles() { tiles.Clear(); }
     }
 }

@@ -21,8 +21,6 @@ namespace UnityEngine
             localScaleField = other.localScaleField;
         }
 
-        public Transform parent { get { return parentField; } set { SetParent(value, true); } }
-
         public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
 
         public int childCount { get { return children.Count; } }
@@ -48,18 +46,6 @@ namespace UnityEngine
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { if (parentField != null) SetSiblingIndex(parentField.children.Count); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentField)
-                if (t == p) return true;
-            return false;
-        }
-
-        public void SetParent(Transform p) { SetParent(p, true); }
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, parentField)) return;
@@ -84,10 +70,7 @@ namespace UnityEngine
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
         public virtual Vector3 localPosition { get { return localPositionField; } set { localPositionField = value; } }
-        public Quaternion localRotation { get { return localRotationField; } set { localRotationField = value; } }
         public Vector3 localScale { get { return localScaleField; } set { localScaleField = value; } }
-
-        public Vector3 localEulerAngles { get { return localRotationField.eulerAngles; } set { localRotationField = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -108,10 +91,6 @@ namespace UnityEngine
             get { return parentField != null ? Vector3.Scale(parentField.lossyScale, localScaleField) : localScaleField; }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -121,18 +100,8 @@ namespace UnityEngine
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public void Translate(Vector3 translation) { localPosition += translation; }
-
         public void Rotate(Vector3 eulers) { localRotationField = localRotationField * Quaternion.Euler(eulers); }
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-        }
     }
 
     public sealed class RectTransform : Transform
@@ -164,15 +133,8 @@ namespace UnityEngine
 
         public Vector2 anchorMin { get { return anchorMinField; } set { Change(() => anchorMinField = value); } }
         public Vector2 anchorMax { get { return anchorMaxField; } set { Change(() => anchorMaxField = value); } }
-        public Vector2 pivot { get { return pivotField; } set { pivotField = value; } }
         public Vector2 anchoredPosition { get { return anchoredPositionField; } set { anchoredPositionField = value; } }
         public Vector2 sizeDelta { get { return sizeDeltaField; } set { Change(() => sizeDeltaField = value); } }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return new Vector3(anchoredPositionField.x, anchoredPositionField.y, z); }
-            set { anchoredPositionField = value; z = value.z; }
-        }
 
         public Vector2 offsetMin
         {
@@ -204,16 +166,6 @@ namespace UnityEngine
                 return new Rect(-Vector2.Scale(pivotField, size), size);
             }
         }
-
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Vector2 s = sizeDelta;
-            Vector2 parent = Vector2.Scale(ParentSize, anchorMaxField - anchorMinField);
-            if (axis == Axis.Horizontal) s.x = size - parent.x; else s.y = size - parent.y;
-            sizeDelta = s;
-        }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
 
         /// <summary>Nothing to do: the rectangle is always worked out from the current values.</summary>
         public void ForceUpdateRectTransforms() { }

@@ -30,12 +30,10 @@ namespace UnityEngine
 
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }
 
     [Serializable]
-    public class AnimationCurve : IEquatable<AnimationCurve>
+    public class AnimationCurve
     {
         private readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
@@ -60,10 +58,6 @@ namespace UnityEngine
             }
         }
 
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-        public int length { get { return m_Keys.Count; } }
-
         public float Evaluate(float time)
         {
             int count = m_Keys.Count;
@@ -84,76 +78,12 @@ namespace UnityEngine
             return a.value + (b.value - a.value) * ((time - a.time) / span);
         }
 
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-        // Returns the new key's index, or -1 when a key is already at that time.
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time)
-                i++;
-            if (i < m_Keys.Count && m_Keys[i].time == key.time)
-                return -1;
-            m_Keys.Insert(i, key);
-            return i;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            int i = AddKey(key);
-            return i;
-        }
-
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
-        }
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd)
                 return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public override bool Equals(object o)
-        {
-            return Equals(o as AnimationCurve);
-        }
-
-        public bool Equals(AnimationCurve other)
-        {
-            if (ReferenceEquals(other, null))
-                return false;
-            if (ReferenceEquals(this, other))
-                return true;
-            if (m_Keys.Count != other.m_Keys.Count)
-                return false;
-            for (int i = 0; i < m_Keys.Count; i++)
-            {
-                if (!m_Keys[i].Equals(other.m_Keys[i]))
-                    return false;
-            }
-            return true;
-        }
-
-        public override int GetHashCode()
-        {
-            int hash = 17;
-            foreach (Keyframe k in m_Keys)
-                hash = hash * 31 + k.GetHashCode();
-            return hash;
         }
     }
 }

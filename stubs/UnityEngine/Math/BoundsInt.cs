@@ -2,11 +2,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct BoundsInt : IEquatable<BoundsInt>, IFormattable
+    public struct BoundsInt
     {
         private Vector3Int m_Position;
         private Vector3Int m_Size;
@@ -17,17 +16,8 @@ namespace UnityEngine
             m_Size = new Vector3Int(sizeX, sizeY, sizeZ);
         }
 
-        public BoundsInt(Vector3Int position, Vector3Int size)
-        {
-            m_Position = position;
-            m_Size = size;
-        }
-
         public int x { get { return m_Position.x; } set { m_Position.x = value; } }
         public int y { get { return m_Position.y; } set { m_Position.y = value; } }
-        public int z { get { return m_Position.z; } set { m_Position.z = value; } }
-
-        public Vector3 center { get { return new Vector3(x + m_Size.x / 2f, y + m_Size.y / 2f, z + m_Size.z / 2f); } }
 
         public Vector3Int min
         {
@@ -77,27 +67,6 @@ namespace UnityEngine
             set { m_Size.z = value - m_Position.z; }
         }
 
-        public Vector3Int position { get { return m_Position; } set { m_Position = value; } }
-        public Vector3Int size { get { return m_Size; } set { m_Size = value; } }
-
-        public void SetMinMax(Vector3Int minPosition, Vector3Int maxPosition)
-        {
-            min = minPosition;
-            max = maxPosition;
-        }
-
-        public void ClampToBounds(BoundsInt bounds)
-        {
-            position = new Vector3Int(
-                Math.Max(Math.Min(bounds.xMax, position.x), bounds.xMin),
-                Math.Max(Math.Min(bounds.yMax, position.y), bounds.yMin),
-                Math.Max(Math.Min(bounds.zMax, position.z), bounds.zMin));
-            size = new Vector3Int(
-                Math.Min(bounds.xMax - position.x, size.x),
-                Math.Min(bounds.yMax - position.y, size.y),
-                Math.Min(bounds.zMax - position.z, size.z));
-        }
-
         public bool Contains(Vector3Int position)
         {
             return position.x >= xMin && position.y >= yMin && position.z >= zMin
@@ -105,32 +74,6 @@ namespace UnityEngine
         }
 
         public PositionEnumerator allPositionsWithin { get { return new PositionEnumerator(min, max); } }
-
-        public static bool operator ==(BoundsInt lhs, BoundsInt rhs)
-        {
-            return lhs.m_Position == rhs.m_Position && lhs.m_Size == rhs.m_Size;
-        }
-
-        public static bool operator !=(BoundsInt lhs, BoundsInt rhs) { return !(lhs == rhs); }
-
-        public override bool Equals(object other)
-        {
-            return other is BoundsInt && Equals((BoundsInt)other);
-        }
-
-        public bool Equals(BoundsInt other) { return m_Position.Equals(other.m_Position) && m_Size.Equals(other.m_Size); }
-
-        public override int GetHashCode() { return m_Position.GetHashCode() ^ (m_Size.GetHashCode() << 2); }
-
-        public override string ToString() { return ToString(null, null); }
-        public string ToString(string format) { return ToString(format, null); }
-
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (formatProvider == null)
-                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            return string.Format("Position: {0}, Size: {1}", m_Position.ToString(format, formatProvider), m_Size.ToString(format, formatProvider));
-        }
 
         // Walks x fastest, then y, then z, from min up to (not including) max.
         public struct PositionEnumerator : IEnumerator<Vector3Int>

@@ -1,16 +1,10 @@
 // Stands in for Unity's UnityEngine.Random: one shared stream on System.Random.
-using System;
 
 namespace UnityEngine
 {
     public static class Random
     {
         private static System.Random s_Random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_Random = new System.Random(seed);
-        }
 
         // [0, 1], both ends included, as Unity's.
         public static float value { get { return s_Random.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
@@ -30,16 +24,6 @@ namespace UnityEngine
             if (minInclusive > maxExclusive)
                 return (int)(minInclusive - s_Random.NextInt64(0, (long)minInclusive - maxExclusive));
             return minInclusive;
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = s_Random.NextDouble() * Math.PI * 2.0;
-                double radius = Math.Sqrt(value);
-                return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
-            }
         }
     }
 }
