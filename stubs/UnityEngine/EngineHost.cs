@@ -100,12 +100,9 @@ namespace UnityEngine
             RunStarts();
             foreach (Component c in Live())
                 if (c.started) CallIfAny(c, "Update");
-            RunStarts();
             ResumeCoroutines(false);
             RunInvokes();
             foreach (Animator a in FindAll<Animator>()) a.Tick();
-            foreach (Component c in Live())
-                if (c.started) CallIfAny(c, "LateUpdate");
             List<Event> events = new List<Event>(guiEvents);
             guiEvents.Clear();
             foreach (Event e in events)
