@@ -47,7 +47,24 @@ public static class Program
         SkillzCrossPlatform.SetNextMatch(match, seed);
         SceneManager.LoadScene("menuScene");
 
-        if (!GameScenes.RunUntil(() => UISimpleDialogGroup.Instance != null && UISimpleDialogGroup.Instance.IsActiveDialog("info"), 30))
+        // A first run of this version shows how to play first: its pager is paged to the end.
+        if (GameScenes.RunUntil(() => UISimpleDialogGroup.Instance != null && (UISimpleDialogGroup.Instance.IsActiveDialog("help") || UISimpleDialogGroup.Instance.IsActiveDialog("info")), 30)
+            && UISimpleDialogGroup.Instance.IsActiveDialog("help"))
+        {
+            HelpPanel help = GameScenes.Help;
+            int page = -1;
+            GameScenes.RunUntil(() =>
+            {
+                if (page != help.horizontal.CurrentPage)
+                {
+                    page = help.horizontal.CurrentPage;
+                    Console.WriteLine("how to play: page " + (page + 1) + " of " + help.horizontal.PageCount);
+                    GameScenes.Press(GameScenes.HelpButton);
+                }
+                return !UISimpleDialogGroup.Instance.IsActiveDialog("help");
+            }, 30);
+        }
+        if (!GameScenes.RunUntil(() => UISimpleDialogGroup.Instance.IsActiveDialog("info"), 30))
         {
             Console.WriteLine("the match did not begin");
             return 1;

@@ -28,8 +28,9 @@ public static class GameScenes
     public const float PointClip = 1f;
 
     // The game scene's buttons, as the player presses them.
-    public static Button InfoButton, PauseButton, ResumeButton, QuitButton;
+    public static Button HelpButton, InfoButton, PauseButton, ResumeButton, QuitButton;
     public static Button[] RotateButtons;
+    public static HelpPanel Help;
     public static ResultPanel Result;
 
     /// <summary>
@@ -102,6 +103,7 @@ public static class GameScenes
         canvas.worldCamera = camera;
         CanvasScaler scaler = canvasRect.gameObject.AddComponent<CanvasScaler>();
         scaler.referenceResolution = new Vector2(1080, 1920);
+        scaler.matchWidthOrHeight = 1;
 
         // The board's area on the canvas: the fitter makes the camera show the board across it.
         RectTransform boardArea = UI("BoardArea", canvasRect);
@@ -193,6 +195,24 @@ public static class GameScenes
 
         RectTransform dialogs = UI("Dialogs", canvasRect);
         UISimpleDialogGroup group = dialogs.gameObject.AddComponent<UISimpleDialogGroup>();
+
+        // The how-to-play pager: three pages, the page mark among its slots, NEXT / CLOSE.
+        HelpPanel help = Dialog<HelpPanel>("Help", dialogs, group, "help");
+        help.horizontal = help.gameObject.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+        help.horizontal.content = UI("Pages", help.transform);
+        RectTransform marks = UI("PageMarks", help.transform);
+        for (int i = 0; i < 3; i++)
+        {
+            UI("Page" + i, help.horizontal.content);
+            if (i > 0)
+                UI("Slot" + i, marks);
+        }
+        help.pageMark = UI("PageMark", marks);
+        help.pageMark.SetSiblingIndex(0);
+        help.buttonText = Text("ButtonText", help.transform);
+        HelpButton = MakeButton("Next", help.transform, help.Next);
+        help.horizontal.OnSelectionPageChangedEvent.AddPersistentListener(page => help.PageChange());
+        Help = help;
 
         InfoPanel info = Dialog<InfoPanel>("Info", dialogs, group, "info");
         info.sizeText = Text("Size", info.transform);

@@ -11,13 +11,15 @@ namespace MatchTests;
 static class Match
 {
     /// <summary>
-    /// Launches a match from the menu, presses the info dialog's button and waits for Play.
+    /// Launches a match from the menu, how-to-play already watched, presses the info dialog's
+    /// button and waits for Play.
     /// </summary>
     public static FillGameManager Start(string size = "8", string timer = "60")
     {
         EngineHost.Reset();
         string dir = Path.Combine(Path.GetTempPath(), "MatchTests", Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = dir;
+        GameSettings.HowToPlayWatched();
         GameScenes.Register();
         SkillzSDK.Match match = new SkillzSDK.Match { Name = "Test" };
         match.GameParams["board_size"] = size;
@@ -60,6 +62,7 @@ public class PlacementTests
     public void ADroppedPieceSetsItsTilesAndEachColourScoresItsGroups()
     {
         FillGameManager game = Match.Start();
+        Assert.Equal(8 * 960 / 540f, Camera.main.orthographicSize, 3);   // the board spans its 540 of 1080 canvas width
         // Pawns 0, 1, 2 sit at (0,0), (1,0), (0,1) from the anchor.
         Picker picker = Match.Deal(0, 0, 0, 0, -1);
         GameScenes.Place(picker, GameScenes.Cell(0, 0));
@@ -147,6 +150,23 @@ public class PlacementTests
         Assert.True(GameScenes.RunUntil(() => game.GameState == GameState.GameEnded, 2));
         Assert.True(UISimpleDialogGroup.Instance.IsActiveDialog("result"));
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void APieceThatFitsOnlyTurnedIsStillAMove()
+    {
+        FillGameManager game = Match.Start("5");
+        for (int x = 0; x < 5; x++)
+            for (int y = 0; y < 5; y++)
+                if (x + y > 0 && !(x == 2 && (y == 2 || y == 3)))
+                    game.SetTile(1 + (x + y) % 2, GameScenes.Cell(x, y));
+        Match.Deal(0, 4, 4, -1, -1);                                // a row of two; only a column is free
+        Match.Deal(2, 4, -1, -1, 4);
+        GameScenes.Place(Match.Deal(1, 3, -1, -1, -1), GameScenes.Cell(0, 0));
+
+        GameScenes.Run(3.5f);
+        Assert.Equal(GameState.Play, game.GameState);
+        Assert.NotEqual("Out Of Moves", game.notifyPanel.Text);
     }
 }
 

@@ -25,7 +25,16 @@ public class TournamentTests
         SkillzCrossPlatform.SetNextMatch(match, 1);
         SceneManager.LoadScene("menuScene");
 
-        Assert.True(GameScenes.RunUntil(() => UISimpleDialogGroup.Instance != null && UISimpleDialogGroup.Instance.IsActiveDialog("info"), 10));
+        // A first run of this version pages through how-to-play before the info dialog.
+        Assert.True(GameScenes.RunUntil(() => UISimpleDialogGroup.Instance != null && UISimpleDialogGroup.Instance.IsActiveDialog("help"), 10));
+        Assert.False(UISimpleDialogGroup.Instance.IsActiveDialog("info"));
+        for (int page = 0; page < 3; page++)
+        {
+            Assert.Equal((page, page < 2 ? "NEXT" : "CLOSE"), (GameScenes.Help.horizontal.CurrentPage, GameScenes.Help.buttonText.text));
+            GameScenes.Press(GameScenes.HelpButton);
+        }
+        Assert.True(GameScenes.RunUntil(() => UISimpleDialogGroup.Instance.IsActiveDialog("info"), 2));
+        Assert.False(UISimpleDialogGroup.Instance.IsActiveDialog("help"));
         Assert.True(SkillzCrossPlatform.IsMatchInProgress());
         Assert.Equal(("Cup", "Final", 6, 90, 3), (GameSettings.MatchName, GameSettings.MatchDesc, GameSettings.BoardSize, GameSettings.MatchTime, GameSettings.ColorCount));
         Assert.Equal(6, FillGameManager.Instance.Size);
@@ -50,5 +59,15 @@ public class TournamentTests
         Assert.Equal("menuScene", SceneManager.GetActiveScene().name);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<ConnectMenu>());
         Assert.Empty(EngineHost.Exceptions);
+
+        // The next run of the same version goes straight to the info dialog.
+        string dir = Application.persistentDataPath;
+        EngineHost.Reset();
+        Application.persistentDataPath = dir;
+        GameScenes.Register();
+        SkillzCrossPlatform.SetNextMatch(match, 1);
+        SceneManager.LoadScene("menuScene");
+        Assert.True(GameScenes.RunUntil(() => UISimpleDialogGroup.Instance != null && UISimpleDialogGroup.Instance.IsActiveDialog("info"), 10));
+        Assert.False(GameScenes.Help.IsActive);
     }
 }

@@ -280,7 +280,7 @@ public class FillGameManager : GameStateManager
 
     /// <summary>
     /// The state becomes GameBegan only after the info dialog closes. OnGameStateChanged then moves
-    /// it straight on to Play.
+    /// it straight on to Play. Until this version's how-to-play has been watched, its pager shows first.
     /// </summary>
     void Start ()
     {
@@ -297,10 +297,23 @@ public class FillGameManager : GameStateManager
         info.Add("time", GameSettings.MatchTime.ToString());
         info.Add("rotate", AllowRotation.ToString());
 
-        UISimpleDialogGroup.Instance.Show("info", info, delegate ()
+        UnityEngine.Events.UnityAction showInfo = delegate ()
         {
-            GameState = GameState.GameBegan;
-        });
+            UISimpleDialogGroup.Instance.Show("info", info, delegate ()
+            {
+                GameState = GameState.GameBegan;
+            });
+        };
+
+        if (!GameSettings.IsHowToPlayWatched()) {
+            UISimpleDialogGroup.Instance.Show("help", delegate ()
+            {
+                GameSettings.HowToPlayWatched();
+                showInfo();
+            });
+        } else {
+            showInfo();
+        }
 
     }
 

@@ -68,11 +68,11 @@ public class Picker : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointer
     /// <summary>
     /// Every pawn with a Type must land inside the board on a cell without a tile.
     /// </summary>
-    bool CanPlace(Vector2Int anchor)
+    bool CanPlace(Vector2Int anchor, int turn)
     {
         var game = FillGameManager.Instance;
         var bounds = game.GetBounds();
-        var cells = game.cellOptions[rotation].cells;
+        var cells = game.cellOptions[turn].cells;
 
         for (int i = 0; i < pawns.Length; i++) {
             if (pawns[i].Type >= 0) {
@@ -88,13 +88,22 @@ public class Picker : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointer
     }
 
     /// <summary>
-    /// True when some anchor cell in the board takes every pawn with a Type.
+    /// True when some anchor cell in the board takes every pawn with a Type, in the current quarter
+    /// turn or, with rotation on, in any turn.
     /// </summary>
     public bool IsItPossiblePlaceToGrid()
     {
-        foreach (var p in FillGameManager.Instance.GetBounds().allPositionsWithin) {
-            if (CanPlace((Vector2Int)p)) {
-                return true;
+        var game = FillGameManager.Instance;
+
+        for (int turn = 0; turn < game.cellOptions.Length; turn++) {
+            if (turn != rotation && !game.AllowRotation) {
+                continue;
+            }
+
+            foreach (var p in game.GetBounds().allPositionsWithin) {
+                if (CanPlace((Vector2Int)p, turn)) {
+                    return true;
+                }
             }
         }
 
@@ -140,7 +149,7 @@ public class Picker : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointer
         var game = FillGameManager.Instance;
         var anchor = game.WorldToCellPosition(WorldPosition);
 
-        if (CanPlace(anchor)) {
+        if (CanPlace(anchor, rotation)) {
             var cells = game.cellOptions[rotation].cells;
 
             for (int i = 0; i < pawns.Length; i++) {

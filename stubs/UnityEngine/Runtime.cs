@@ -57,7 +57,7 @@ namespace UnityEngine
         public static string installerName { get; set; }
         public static int targetFrameRate { get; set; } = -1;
 
-        static string persistent = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CyveTix", "Game");
+        static string persistent = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "CyveTix", "Game");
         public static string persistentDataPath
         {
             get { Directory.CreateDirectory(persistent); return persistent; }
