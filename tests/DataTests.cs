@@ -20,7 +20,7 @@ public class DataTests
         GameStatistics asset = ScriptableObject.CreateInstance<GameStatistics>();
         asset.data.Add(new StatisticsData { Id = "Score", Sort = ValueSort.HighToLow });
         asset.data.Add(new StatisticsData { Id = "TotalScore", GroupId = "Score", Sort = ValueSort.Additive });
-        asset.data.Add(new StatisticsData { Id = "Time", Sort = ValueSort.LowToHigh, ValueType = ValueType.Time, Format = "m:ss" });
+        asset.data.Add(new StatisticsData { Id = "Time", Sort = ValueSort.LowToHigh, ValueType = ValueType.Time, Format = "m:ss.t" });
         asset.data.Add(new StatisticsData { Id = "Played", Sort = ValueSort.Additive });
         asset.data.Add(new StatisticsData { Id = "Won", Sort = ValueSort.Additive });
         asset.data.Add(new StatisticsData { Id = "Speed", Sort = ValueSort.AlwaysReplace, ValueType = ValueType.Double, Format = "F2" });
@@ -80,12 +80,18 @@ public class DataTests
 
         StatisticsValue time = easy.Find("Time");
         time.Report(TimeSpan.FromSeconds(90));
-        time.Report(TimeSpan.FromSeconds(75));
-        Assert.Equal(new[] { "1:15", "1:30", "1:15", "1:30" },
+        time.Report(TimeSpan.FromSeconds(75.25));
+        Assert.Equal(new[] { "1:15.2", "1:30.0", "1:15.2", "1:30.0" },
             new[] { time.ToValue(), time.ToLastValue(), time.ToBestValue(), time.ToWorstValue() });
 
         game.Find("Speed").Report(2.5);
         Assert.Equal("2.50", game.Find("Speed").ToValue());
+
+        // A long is compared with the empty marker as a double: 0 is skipped, the best 7 stays.
+        StatisticsValue hardScore = game.Modes[1].Find("Score");
+        hardScore.Report(0L);
+        hardScore.Report(5L);
+        Assert.Equal(new double[] { 5, 5, 7, 5, 0 }, hardScore.Values);
     }
 
     [Fact]

@@ -158,20 +158,22 @@ namespace RemoteTests
                 "{'id':'above','version_min':'1.0','version_max':'1.4'}," +
                 "{'id':'bad date','date':'2020-01-01','version_min':'1.0','version_max':'2.0','links':[{'name':'no store','id':'x'}]}," +
                 "{'id':'skillz','store':'Skillz','date':'01-01-2020','version_min':'1.5','version_max':'1.5'}," +
-                "{'id':'later','date':'01-06-2021','version_min':'1.0','version_max':'2.0'}]}}");
+                "{'id':'later','date':'01-06-2021','version_min':'1.0','version_max':'2.0'}," +
+                "{'id':'open range','date':'01-01-2019'},{'id':'max only','version_max':'1.4'}]}}");
             new GameObject("news").AddComponent<NewsService>();
 
+            // An empty min or max leaves that side of the range open.
             NewsItem[] items = NewsService.GetNewsItems();
-            Assert.Equal(new[] { "later", "skillz", "bad date" }, items.Select(i => i.NewsId));
-            Assert.Empty(items[2].Links);
+            Assert.Equal(new[] { "later", "skillz", "open range", "bad date" }, items.Select(i => i.NewsId));
+            Assert.Empty(items[3].Links);
             // A date that does not parse is never new.
-            Assert.Equal(2, NewsService.NewNewsCount);
+            Assert.Equal(3, NewsService.NewNewsCount);
 
             // Payloads without the news list keep what was read.
             foreach (string payload in new[] { "{'news':{'other':[]}}", "{'news':''}", "{}" })
             {
                 Settings(payload);
-                Assert.Equal(3, NewsService.GetNewsItems().Length);
+                Assert.Equal(4, NewsService.GetNewsItems().Length);
             }
             Settings("{'news':{'news':[]}}");
             Assert.Empty(NewsService.GetNewsItems());
@@ -227,6 +229,7 @@ namespace RemoteTests
             CrossPromo.ShowAd("ad", null);
             Assert.Equal("download", panel.textButton.text);
             Assert.Same(sprites[3], panel.image.sprite);
+            Assert.Equal(new[] { Skillz + "ad2" }, Opened(panel.DownloadGame));   // JSON index 3
             panel.Hide();
             Assert.Equal(new[] { Skillz + "ad2" }, Opened(CrossPromo.OpenAdStore));
         }
@@ -378,6 +381,9 @@ namespace RemoteTests
             Application.version = "1.3";
             Settings(Versions);
             Assert.False(VersionManager.CorrectVersion);
+            // Without a version_max there is no upper limit.
+            Application.version = "9.5";
+            Assert.True(VersionManager.CorrectVersion);
         }
     }
 }

@@ -218,7 +218,7 @@ namespace CyveTix.Game.CrossPromotion
 						string txt = cp.HasField("text")?cp.ToString("text"):"download";
 						// The defaults are 48 hours between ads and the text "download". Only
 						// entries with "use" true and an id are kept. index holds the position in
-						// the raw JSON array, not in adItems.
+						// the raw JSON array, by which the sprite and OpenAdStore(int) find the ad.
 						int time = cp.HasField("time")?cp.ToInt("time"):48;
 						if (!string.IsNullOrEmpty(id) && active)
 						{
@@ -292,14 +292,16 @@ namespace CyveTix.Game.CrossPromotion
 		}		
 		
 		/// <summary>
-		/// index refers to adItems. CrossPromoPanel passes the raw JSON index, which differs from
-		/// it when inactive entries are skipped.
+		/// index is the ad's raw JSON index, as CrossPromoPanel receives it; skipped entries open nothing.
 		/// </summary>
 		public static void OpenAdStore(int index)
 		{
-			if (index>=0 && index<adItems.Count)
+			foreach (CrossAdItem ad in adItems)
 			{
-				StoreUtility.OpenStore(adItems[index].Id);
+				if (ad.index==index)
+				{
+					StoreUtility.OpenStore(ad.Id);
+				}
 			}
 		}		
 	}

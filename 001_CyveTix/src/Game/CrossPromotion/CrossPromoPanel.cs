@@ -40,8 +40,8 @@ namespace CyveTix.Game.CrossPromotion
 			
 			if (data.ContainsKey("image"))
 			{
-				// "image" carries the ad's JSON array index, which selects the sprite and is also
-				// used by DownloadGame.
+				// "image" carries the ad's JSON array index, which selects the sprite and the ad
+				// that DownloadGame opens.
 				index = int.Parse(data["image"].ToString());
 				if (index>= 0 && index<sprites.Length)
 				{

@@ -169,8 +169,7 @@ namespace CyveTix.Game.Data
 		}
 
 		/// <summary>
-		/// Same rules as the double overload. Here object.Equals compares a boxed long with a boxed
-		/// double and is never true, so the sentinel guard never skips a value.
+		/// Same rules as the double overload. The value is compared with the sentinel as a double.
 		/// </summary>
 		public void Report(long value)
 		{
@@ -184,7 +183,7 @@ namespace CyveTix.Game.Data
 			{
 				case ValueSort.AlwaysReplace:
 				{
-					if (!object.Equals(value,emptyValue))
+					if (!object.Equals((double)value,emptyValue))
 					{
 						currentValue = value;
 						lastValue = value;
@@ -195,7 +194,7 @@ namespace CyveTix.Game.Data
 				
 				case ValueSort.HighToLow:
 				{
-					if (!object.Equals(value,emptyValue))
+					if (!object.Equals((double)value,emptyValue))
 					{
 						if (value > bestValue || currentValue==emptyValue)
 						{
@@ -212,7 +211,7 @@ namespace CyveTix.Game.Data
 				
 				case ValueSort.LowToHigh:
 				{
-					if (!object.Equals(value,emptyValue))
+					if (!object.Equals((double)value,emptyValue))
 					{
 						if (value < bestValue || currentValue==emptyValue)
 						{
@@ -229,7 +228,7 @@ namespace CyveTix.Game.Data
 					
 				case ValueSort.Additive:
 				{
-					if (!object.Equals(value,emptyValue))
+					if (!object.Equals((double)value,emptyValue))
 					{
 						currentValue = currentValue + value;
 						lastValue = value;
@@ -323,8 +322,8 @@ namespace CyveTix.Game.Data
 		/// <summary>
 		/// Double letters give the padded component and single letters give the floored total.
 		/// Example: 90 s with "m:ss" gives "1:30", and "s" alone gives "90". Units are replaced
-		/// longest first, so a literal letter in the format is also replaced. "t" and "tt" give
-		/// hundredths, not tenths.
+		/// longest first, so a literal letter in the format is also replaced. "t" gives tenths and
+		/// "tt" hundredths.
 		/// </summary>
 		private string FormatTimeSpan(TimeSpan time,string format)
 		{
@@ -376,7 +375,7 @@ namespace CyveTix.Game.Data
 			else
 			if (format.Contains("t"))
 			{
-				int tenth = time.Milliseconds/10; // 2 digits, max is 99
+				int tenth = time.Milliseconds/100; // 1 digit, max is 9
 				s = s.Replace("t",tenth.ToString());
 			}
 			

@@ -206,18 +206,19 @@ namespace CyveTix.Game.News
 
         /// <summary>
         /// Version strings must parse, with 2 to 4 parts. An empty min or max, which is the
-        /// default, throws. Commas in the app version become dots, so "1,2,0" reads as 1.2.0.
+        /// default, leaves that side of the range open. Commas in the app version become dots, so
+        /// "1,2,0" reads as 1.2.0.
         /// </summary>
         private bool IsValidVersion(string min, string max)
         {
             string AppVersion = Application.version.Replace(',', '.');
             Debug.Log("NewsService.IsValidVersion Application.version: " + AppVersion);
-            var _min = new System.Version(min);
-            var _max = new System.Version(max);
+            var _min = string.IsNullOrEmpty(min) ? null : new System.Version(min);
+            var _max = string.IsNullOrEmpty(max) ? null : new System.Version(max);
             var app = new System.Version(AppVersion);
 
             // Inclusive range. With min "1.0" and max "1.5", the app version 1.5 passes.
-            return (app >= _min && app <= _max);
+            return ((_min == null || app >= _min) && (_max == null || app <= _max));
         }
 
         private bool IsValidDate(DateTime date)

@@ -106,7 +106,7 @@ namespace CyveTix.Game.Version
                             if (store == StoreUtility.SelectedStore)
                             {                             
                                 version_min = (ver.HasField("version_min")) ? VersionStringToInt(ver.ToString("version_min")) : 0;
-                                version_max = (ver.HasField("version_max")) ? VersionStringToInt(ver.ToString("version_max")) : 0;
+                                version_max = (ver.HasField("version_max")) ? VersionStringToInt(ver.ToString("version_max")) : 10000;
                                 id = (ver.HasField("id")) ? ver.ToString("id") : "";
                                 break;
                             }
