@@ -218,6 +218,10 @@ namespace AudioTests
             MusicManager mm = Music();
             Assert.True(Music() == null);                 // a later copy goes
             Assert.True(MusicManager.IsPlaying && mm.GetComponent<AudioSource>().loop);
+            MusicManager.Pause();
+            Assert.False(MusicManager.IsPlaying);
+            MusicManager.Resume();
+            Assert.True(MusicManager.IsPlaying);
             Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume")); // BaseVolume seeded
             MusicManager.SetVolume(0f);
             Assert.False(MusicManager.IsPlaying);

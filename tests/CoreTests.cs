@@ -121,12 +121,21 @@ public class GeometryTests
     }
 
     [Fact]
+    public void CubicCurveRunsFromTheSecondPointToTheThird()
+    {
+        Vector2[] line = { V(0, 0), V(1, 0), V(2, 0), V(3, 0) };
+        Assert.Equal(V(1, 0), Vector2Ext.CubicInterpolate(line, 0));
+        Assert.Equal(V(2, 0), Vector2Ext.CubicInterpolate(line, 1));
+    }
+
+    [Fact]
     public void PolygonAreaWindingAndShape()
     {
         Assert.True(Vector2Ext.IsPolygonCCW(Ccw) && !Vector2Ext.IsPolygonCW(Ccw));
         Assert.True(Vector2Ext.IsPolygonCW(Cw) && !Vector2Ext.IsPolygonCCW(Cw));
-        Assert.Equal(2f, Vector2Ext.PolygonArea(Ccw));
-        Assert.Equal(2f, Vector2Ext.PolygonArea(Cw));
+        Assert.Equal(1f, Vector2Ext.PolygonArea(Ccw));
+        Assert.Equal(1f, Vector2Ext.PolygonArea(Cw));
+        Assert.Equal(6f, Vector2Ext.PolygonArea(new[] { V(0, 0), V(4, 0), V(0, 3) }));
 
         Assert.True(Vector2Ext.IsConvex(Cw));
         Assert.True(Vector2Ext.IsConcave(new[] { V(0, 0), V(2, 0), V(2, 1), V(1, 1), V(1, 2), V(0, 2) }));
@@ -167,7 +176,7 @@ public class GeometryTests
         float sum = 0;
         for (int i = 0; i < tris.Count; i += 3)
             sum += Mathf.Abs(Vector2Ext.Area(poly[tris[i]], poly[tris[i + 1]], poly[tris[i + 2]]));
-        return sum;
+        return sum / 2;
     }
 
     [Fact]
@@ -177,7 +186,7 @@ public class GeometryTests
         Vector2[] c = { V(0, 0), V(0, 3), V(3, 3), V(3, 2), V(1, 2), V(1, 1), V(3, 1), V(3, 0) };
         List<int> tris = new List<int>();
         Assert.Equal(6, Vector2Ext.Triangulate(c, tris));
-        Assert.Equal(14f, TriangleArea(c, tris), 4);
+        Assert.Equal(7f, TriangleArea(c, tris), 4);
     }
 
     // A collinear vertex is dropped, a counter-clockwise ring has no ear, two points no triangle.
@@ -291,8 +300,10 @@ public class TextAndFileTests : IDisposable
     [Fact]
     public void SerializedBytesDeserializeToTheSameData()
     {
-        List<string> data = new List<string> { "red", "green" };
-        Assert.Equal(data, FileUtility.DeserializeData<List<string>>(FileUtility.SerializeData(data)));
+        List<string> data = new List<string> { "red", "green", "blue" };
+        byte[] bytes = FileUtility.SerializeData(data);
+        Assert.Equal(data, FileUtility.DeserializeData<List<string>>(bytes));
+        Assert.Equal(11, bytes[^1]);                      // ends with the message-end record, no unused tail
     }
 }
 

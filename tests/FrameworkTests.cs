@@ -98,10 +98,14 @@ namespace FrameworkTests
             TextAsset star = Asset(new TextAsset("*"), "star");
             Bundle("icons.hd", star, Asset(new TextAsset("o"), "moon"), Asset(new Material(Shader.Find("Sprites/Default")), "mat"));
             AssetBundleManager m = AssetBundleManager.Instance;
+            List<string> loaded = new List<string>();
+            BundleLoaded record = (asset, variant) => loaded.Add(asset + "." + variant);
+            AssetBundleManager.Loaded += record;
 
             m.CreateBundle("ui", "icons", "hd");
             Assert.Equal(0, m.Count("ui"));
             Assert.Equal("resolved", Settle(m.LoadObjects("ui", typeof(TextAsset))));
+            Assert.Equal(new[] { "icons.hd" }, loaded);
             Assert.Equal(2, m.Count("ui"));
             Assert.Same(star, m.Get<TextAsset>("ui", "star"));
             Assert.False(m.HasBundle("ui"));
@@ -121,6 +125,8 @@ namespace FrameworkTests
             Assert.Equal(0, m.Count("ui"));
             Assert.Equal("rejected: Failed to load AssetBundle.", Settle(m.LoadBundle("ui")));
             Assert.Equal("rejected: Failed to load objects.", Settle(m.LoadObjects("ui", typeof(TextAsset))));
+            AssetBundleManager.Loaded -= record;
+            Assert.Equal(new[] { "icons.hd", "icons.hd" }, loaded);
         }
 
         [Fact]
@@ -179,11 +185,13 @@ namespace FrameworkTests
         [Fact]
         public void KeyPressSavesTheScreenshotAsPng()
         {
+            shots.ResolutionList[1].Resolutions.Add(new UISceneCamera.Resolution { Width = 720, Height = 1280 });
             EngineHost.PressKey(KeyCode.S);
             EngineHost.Frame(0.1f);
             string file = shots.ScreenShotName(1080, 1920);
             Assert.EndsWith("screenshot_1080x1920_001.png", file);
             AssertPng(file, 1080, 1920);
+            AssertPng(shots.ScreenShotName(720, 1280), 720, 1280);   // each resolution rendered at its size
         }
 
         [Fact]
@@ -346,6 +354,7 @@ namespace FrameworkTests
             HapticFeedback.SetOption(1);
             HapticFeedback.SetOption(9);
             Assert.Equal("MENU", HapticFeedback.CurrOption.name);
+            Assert.Equal(HapticFeedbackLevel.Menu, HapticFeedback.HapticLevel);   // saved
         }
 
         // The one-shot lengths go to the vibrator only for levels the chosen option holds.

@@ -130,6 +130,15 @@ namespace UITests
             Assert.Equal(new[] { "FadeIn:menu", "Opaque:menu", "FadeOut:game", "Transparent:game", "Changed:game" }, log);
             Assert.Equal(additive, GameObject.Find("menu") != null);
             Assert.Equal(("Game", "Menu", additive ? null : "Menu"), (UIScene.CurrentScene, UIScene.PreviousScene, UIScene.LastScene));
+            if (additive)
+            {
+                // Back among additive scenes unloads the scene being left.
+                UIScene.LoadSceneAdditive("", null, 0.5f);
+                RunTransition();
+                Assert.Null(GameObject.Find("game"));
+                Assert.Single(Object.FindObjectsOfType<UIScene>());
+                Assert.Equal("Menu", UIScene.CurrentScene);
+            }
         }
 
         [Fact]

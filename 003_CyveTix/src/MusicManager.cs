@@ -194,6 +194,8 @@ public class MusicManager : MonoBehaviour
 
 	public static void Resume()
 	{
+		if (Instance != null && Instance.audioSource != null)
+			Instance.audioSource.UnPause();
 	}
 
 	public static void SetVolume(float volume, bool save = true)

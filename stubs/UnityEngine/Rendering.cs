@@ -1,6 +1,6 @@
 // Stand-in for Unity's textures, render textures, materials and immediate-mode drawing. Nothing is
-// rendered: Graphics.Blit and GUI.DrawTexture draw nothing, ReadPixels and ScreenCapture give blank
-// (opaque black) pixels. Texture2D keeps its pixels and EncodeToPNG writes a real PNG of them.
+// rendered: Graphics.Blit and GUI.DrawTexture draw nothing, ReadPixels gives blank (opaque
+// black) pixels. Texture2D keeps its pixels and EncodeToPNG writes a real PNG of them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,14 +68,6 @@ namespace UnityEngine
         /// <summary>Uploads to the GPU in Unity; the pixels are already kept here.</summary>
         public void Apply()
         {
-        }
-
-        internal void Fill(Color color)
-        {
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                pixels[i] = color;
-            }
         }
     }
 
@@ -235,18 +227,6 @@ namespace UnityEngine
         /// <summary>Draws nothing.</summary>
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
         {
-        }
-    }
-
-    public static class ScreenCapture
-    {
-        /// <summary>A blank (opaque black) texture of the screen's size, times superSize when above 1.</summary>
-        public static Texture2D CaptureScreenshotAsTexture(int superSize = 0)
-        {
-            int scale = Math.Max(1, superSize);
-            Texture2D texture = new Texture2D(Screen.width * scale, Screen.height * scale, TextureFormat.RGBA32, false);
-            texture.Fill(Color.black);
-            return texture;
         }
     }
 

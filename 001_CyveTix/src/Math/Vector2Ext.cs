@@ -497,8 +497,8 @@ namespace CyveTix.Math
         {
             if (t < 0) t = 0;
             int i = (int)Mathf.Floor(t);
-            t = t - i;
             while ((i + 3) >= tb.Length) i--;
+            t = t - i;
             return CubicInterpolate(tb[i], tb[i + 1], tb[i + 2], tb[i + 3], t);
         }
 
@@ -638,8 +638,8 @@ namespace CyveTix.Math
         }
 
         /// <summary>
-        /// Shoelace sum, positive for counter-clockwise in y-up axes. PolygonArea returns the
-        /// absolute sum, which is twice the area: the unit square gives 2.
+        /// Shoelace sum, positive for counter-clockwise in y-up axes. PolygonArea returns half the
+        /// absolute sum, the area: the unit square gives 1.
         /// </summary>
         public static bool IsPolygonCCW(Vector2[] list)
         {
@@ -664,7 +664,7 @@ namespace CyveTix.Math
                 sum -= list[i].x * list[prev].y;
                 prev = i;
             }
-            return Mathf.Abs(sum);
+            return Mathf.Abs(sum) / 2;
         }
 
         public static bool IsPolygonCW(Vector2[] list)

@@ -23,6 +23,7 @@ namespace CyveTix.Game.Asset
 			public string id;
 			public AssetBundle assetBundle;
 			public string assetUrl;
+			public string assetName, variantName;
 
 			public Dictionary<string,UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object> ();
 
@@ -150,6 +151,14 @@ namespace CyveTix.Game.Asset
 		#region BundleLoaded Event
 
 		public static event BundleLoaded Loaded;
+
+		private static void RaiseLoaded(AssetBundleRef bundleRef)
+		{
+			if (Loaded != null && bundleRef.assetBundle != null)
+			{
+				Loaded(bundleRef.assetName, bundleRef.variantName);
+			}
+		}
 		#endregion
 		
 		private string MakeBundleName(string assetName, string variantName)
@@ -179,7 +188,7 @@ namespace CyveTix.Game.Asset
 		{
 			if (!this.assetBundles.ContainsKey(bundleId))
 			{
-				this.assetBundles.Add(bundleId,new AssetBundleRef(bundleId, MakeBundleName (assetName, variantName)));
+				this.assetBundles.Add(bundleId,new AssetBundleRef(bundleId, MakeBundleName (assetName, variantName)) {assetName = assetName, variantName = variantName});
 			}
 			else
 			{
@@ -192,6 +201,8 @@ namespace CyveTix.Game.Asset
 			if (this.assetBundles.ContainsKey(bundleId))
 			{
 				this.assetBundles[bundleId].Replace(MakeBundleName (assetName, variantName));
+				this.assetBundles[bundleId].assetName = assetName;
+				this.assetBundles[bundleId].variantName = variantName;
 			}else
 			{
 				CreateBundle(bundleId,assetName,variantName);
@@ -259,6 +270,7 @@ namespace CyveTix.Game.Asset
 				}else
 				{
 					bundleRef.assetBundle = assetBundle;
+					RaiseLoaded(bundleRef);
 					resolve();
 				}
 			}
@@ -285,6 +297,7 @@ namespace CyveTix.Game.Asset
 				AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath,bundleRef.assetUrl));
 				yield return request;
 				bundleRef.assetBundle = request.assetBundle;
+				RaiseLoaded(bundleRef);
 			}
 		}
 

@@ -324,11 +324,10 @@ namespace CyveTix.Game.UI
         private IEnumerator SaveScreenshot()
         {
             Debug.Log("Screenshot");
-            // ScreenCapture needs the frame to be fully rendered.
+            // The shots wait for the frame to be fully rendered.
             yield return new WaitForEndOfFrame();
             AspectRatio ratio = FindBestAspectRatio(Camera.main.aspect);
-            // One file is written per enabled resolution. Width and height only name the file;
-            // each image is the screen at its current size.
+            // One file is written per enabled resolution, each rendered at that width and height.
             for (int r = 0; r < ratio.Resolutions.Count; r++)
             {
                 if (ratio.Resolutions[r].Enabled)
@@ -336,8 +335,7 @@ namespace CyveTix.Game.UI
                     int width = ratio.Resolutions[r].Width;
                     int height = ratio.Resolutions[r].Height;
 
-                    //从屏幕截图
-                    Texture2D screenShot = ScreenCapture.CaptureScreenshotAsTexture(0);
+                    Texture2D screenShot = TakeScreenshot(width, height);
                     if (screenShot != null)
                     {
                         //Texture2D 转换为PNG

@@ -19,6 +19,7 @@ namespace CyveTix.Game.UI
         private string targetScene;
 
         private bool additive;
+        private string leaveScene;
         public static event SceneTransitionStateChanged StateChanged;
 
         private AsyncOperation operation;
@@ -61,8 +62,11 @@ namespace CyveTix.Game.UI
         {
             if (Instance == null)
             {
+                string leave = null;
                 if (string.IsNullOrEmpty(scene))
                 {
+                    // Going back fades out the current scene, which is unloaded.
+                    leave = UIManager.Instance.CurrentScene;
                     scene = UIManager.Instance.PreviousScene;
                     UIManager.Instance.DelScene();
                 }
@@ -80,6 +84,7 @@ namespace CyveTix.Game.UI
                     Instance.fadeTime = fadeTime;
                     Instance.targetScene = scene;
                     Instance.additive = true;
+                    Instance.leaveScene = leave;
                 }
             }
         }
@@ -216,7 +221,7 @@ namespace CyveTix.Game.UI
                         CallStateChanged();
                         if (additive)
                         {
-                            StartCoroutine(LoadSceneAdditive());
+                            StartCoroutine(leaveScene != null ? UnloadScene(leaveScene) : LoadSceneAdditive());
                         }
                         else
                         {

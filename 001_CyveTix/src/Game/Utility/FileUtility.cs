@@ -35,7 +35,7 @@ namespace CyveTix.Game.Utility
             {
                 var formatter = new BinaryFormatter();
                 formatter.Serialize(stream, data);
-                return stream.GetBuffer();
+                return stream.ToArray();
             }
         }
 

@@ -132,7 +132,7 @@ namespace CyveTix.Game.Utility
             if(index >= 0 && index < hapticOptions.Count)
             {
                 hapticOption = index;
-                hapticLevel = hapticOptions[hapticOption].value;
+                HapticLevel = hapticOptions[hapticOption].value;
             }
         }
 
