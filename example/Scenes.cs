@@ -73,7 +73,6 @@ public static class GameScenes
         go.tag = "MainCamera";
         go.transform.position = new Vector3(0, 0, -10);
         Camera camera = go.AddComponent<Camera>();
-        camera.orthographic = true;
         camera.orthographicSize = 8;
         go.AddComponent<CameraShader>().mat = new Material(Shader.Find("Hidden/CameraFade"));
         return camera;
@@ -99,7 +98,6 @@ public static class GameScenes
         RectTransform canvasRect = UI("Canvas", null);
         canvasRect.sizeDelta = new Vector2(1080, 1920);
         Canvas canvas = canvasRect.gameObject.AddComponent<Canvas>();
-        canvas.renderMode = RenderMode.ScreenSpaceCamera;
         canvas.worldCamera = camera;
         CanvasScaler scaler = canvasRect.gameObject.AddComponent<CanvasScaler>();
         scaler.referenceResolution = new Vector2(1080, 1920);

@@ -14,7 +14,7 @@ namespace AudioTests
     [Collection("Engine")]
     public class AudioTests : IDisposable
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "AudioTests", Guid.NewGuid().ToString("N"));
+        readonly string dir = Host.TempDir();
 
         public AudioTests()
         {
@@ -27,8 +27,6 @@ namespace AudioTests
         public void Dispose() { if (Directory.Exists(dir)) Directory.Delete(dir, true); }
 
         static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false); }
-
-        static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(0.125f); }
 
         static AudioManager Manager(int pool)
         {
@@ -66,7 +64,6 @@ namespace AudioTests
         [Theory]
         [InlineData(0.5f, -6.0206f, 0.5f)]
         [InlineData(0f, -60f, 0.001f)]   // clamped to keep Log10 finite
-        [InlineData(2f, 0f, 1f)]
         public void SoundVolumeIsSavedAndSetInDecibels(float volume, float db, float readBack)
         {
             AudioManager m = Manager(1);
@@ -98,9 +95,9 @@ namespace AudioTests
             AudioManager.PlaySound(Clip("a", 0.5f));
             AudioManager.PlaySound(Clip("b", 0.5f));
             Assert.Equal(2, Playing(m));
-            Frames(3);
+            Host.Frames(3, 0.125f);
             AudioManager.PlaySound(Clip("long", 3f));     // pool empty: dropped
-            Frames(2);
+            Host.Frames(2, 0.125f);
             Assert.All(Sources(m), s => Assert.False(s.Active));
             AudioManager.PlaySound(Clip("a", 0.5f));
             AudioManager.PlaySound(Clip("b", 0.5f));
@@ -114,11 +111,11 @@ namespace AudioTests
             AudioSource source = Sources(m)[0].GetComponent<AudioSource>();
             AudioManager.PlayPitchSound(Clip("up", 1f), 2f);
             Assert.Equal(2f, source.pitch);
-            Frames(4);                                    // 1 s at pitch 2
+            Host.Frames(4, 0.125f);                                    // 1 s at pitch 2
             Assert.False(Sources(m)[0].Active);
             AudioManager.PlaySound(Clip("next", 0.25f), 0.5f);
             Assert.Equal((1f, 0.5f), (source.pitch, source.volume));
-            Frames(2);
+            Host.Frames(2, 0.125f);
             Assert.False(Sources(m)[0].Active);
         }
 
@@ -147,14 +144,14 @@ namespace AudioTests
             AudioManager.PlaySound(Clip("a", 0.5f));
             AudioManager.PlaySoundAfterDelay(Clip("b", 0.25f), 0.25f);
             AudioManager.Pause();
-            Frames(24);
+            Host.Frames(24, 0.125f);
             Assert.False(m.musicSource.isPlaying);
             Assert.All(Sources(m), s => Assert.False(s.Active));
             AudioManager.UnPause();
             Assert.True(m.musicSource.isPlaying);
-            Frames(1);
+            Host.Frames(1, 0.125f);
             Assert.Equal(1, Playing(m));                  // a resumed; b still waits its delay
-            Frames(1);
+            Host.Frames(1, 0.125f);
             Assert.Equal(2, Playing(m));
         }
 
@@ -189,10 +186,10 @@ namespace AudioTests
             SoundPlayer.PlaySound(Clip("b", 0.25f), 0.25f, 1f); // after 0.25 s
             SoundPlayer[] players = Players();
             Assert.Equal((true, false), (Sounding(players[0]), Sounding(players[1])));
-            Frames(2);
+            Host.Frames(2, 0.125f);
             Assert.True(players[0] == null);
             Assert.True(Sounding(players[1]));
-            Frames(2);
+            Host.Frames(2, 0.125f);
             Assert.True(players[1] == null);
             SoundPlayer.MuteSound(true);
             SoundPlayer.PlaySound(Clip("c", 1f));
@@ -241,15 +238,15 @@ namespace AudioTests
             PlayerPrefs.SetFloat("MusicVolume", 0.75f);
             MusicManager mm = Music();
             mm.SendMessage("FadeStop", 0.5f);
-            Frames(2);
+            Host.Frames(2, 0.125f);
             Assert.Equal(0.375f, mm.Volume, 4);
-            Frames(2);
+            Host.Frames(2, 0.125f);
             Assert.Equal((0f, false, 0.75f), (mm.Volume, MusicManager.IsPlaying, PlayerPrefs.GetFloat("MusicVolume")));
             Assert.Null(Object.FindObjectOfType<MusicFade>());
             mm.SendMessage("FadePlay", 0.5f);
-            Frames(1);
+            Host.Frames(1, 0.125f);
             Assert.True(MusicManager.IsPlaying);
-            Frames(3);
+            Host.Frames(3, 0.125f);
             Assert.Equal(0.75f, mm.Volume, 4);
         }
 

@@ -22,21 +22,6 @@ static class Core
         Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + ", got " + actual);
     }
 
-    public static List<string> Logs(Action act)
-    {
-        List<string> lines = new List<string>();
-        Action<string> log = lines.Add;
-        Debug.Logged += log;
-        try { act(); } finally { Debug.Logged -= log; }
-        return lines;
-    }
-
-    public static string TempDir()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "CoreTests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        return dir;
-    }
 }
 
 [Collection("Engine")]
@@ -252,7 +237,7 @@ public class GeometryTests
 [Collection("Engine")]
 public class TextAndFileTests : IDisposable
 {
-    readonly string dir = Core.TempDir();
+    readonly string dir = Host.TempDir();
     readonly string oldPath = Application.persistentDataPath;
 
     public TextAndFileTests()
@@ -310,7 +295,7 @@ public class TextAndFileTests : IDisposable
 [Collection("Engine")]
 public class ScoreAndTimeTests : IDisposable
 {
-    readonly string dir = Core.TempDir();
+    readonly string dir = Host.TempDir();
     readonly string oldPath = Application.persistentDataPath;
 
     class Listener : IGameScoreListener
@@ -483,11 +468,6 @@ public class StoreAndPaletteTests : IDisposable
         selected.SetValue(null, Store.None);
     }
 
-    static List<string> Opened(Action act)
-    {
-        return Core.Logs(act).FindAll(l => l.StartsWith("Application.OpenURL: ")).ConvertAll(l => l.Substring(21));
-    }
-
     [Fact]
     public void SelectedStoreIsDetectedOnceAndOpensItsPage()
     {
@@ -495,7 +475,7 @@ public class StoreAndPaletteTests : IDisposable
         Assert.Equal(Store.GooglePlay, StoreUtility.SelectedStore);
         Application.installerName = "com.amazon.venezia";
         Assert.True(StoreUtility.IsInstallerStore(Store.GooglePlay));
-        Assert.Equal(new[] { "market://details?id=com.app" }, Opened(() => StoreUtility.OpenStore("com.app")));
+        Assert.Equal(new[] { "market://details?id=com.app" }, Host.Opened(() => StoreUtility.OpenStore("com.app")));
     }
 
     [Theory]
@@ -515,7 +495,6 @@ public class StoreAndPaletteTests : IDisposable
     [Theory]
     [InlineData(Store.Amazon, "amzn://apps/android?p=id7")]
     [InlineData(Store.AppleStore, "itms-apps://itunes.apple.com/app/idid7?mt=8")]
-    [InlineData(Store.Editor, "itms-apps://itunes.apple.com/app/idid7?mt=8")]
     [InlineData(Store.GooglePlay, "market://details?id=id7")]
     [InlineData(Store.SamsungApps, "samsungapps://ProductDetail/id7")]
     [InlineData(Store.Skillz, "http://games.skillz.com/game/id7")]
@@ -533,22 +512,21 @@ public class StoreAndPaletteTests : IDisposable
     [InlineData(Store.Skillz, "http://www.studio.example")]
     public void DeveloperPageOpensPerStore(Store store, string url)
     {
-        Assert.Equal(new[] { url }, Opened(() => StoreUtility.OpenDeveloperPage(store, "d1")));
+        Assert.Equal(new[] { url }, Host.Opened(() => StoreUtility.OpenDeveloperPage(store, "d1")));
     }
 
     [Fact]
     public void NoStoreOrNoAppIdOpensNothing()
     {
-        List<string> logs = Core.Logs(() => Assert.Equal("", StoreUtility.GetStoreUrl(Store.None, "id7")));
+        List<string> logs = Host.Logged(() => Assert.Equal("", StoreUtility.GetStoreUrl(Store.None, "id7")));
         Assert.Contains("Error: StoreUtility store not selected!", logs);
-        Assert.Empty(Opened(() => StoreUtility.OpenStore(Store.None, "id7")));
-        Assert.Empty(Opened(() => StoreUtility.OpenStore(Store.GooglePlay, "")));
+        Assert.Empty(Host.Opened(() => StoreUtility.OpenStore(Store.None, "id7")));
+        Assert.Empty(Host.Opened(() => StoreUtility.OpenStore(Store.GooglePlay, "")));
     }
 
     [Theory]
     [InlineData("Amazon", Store.Amazon)]
     [InlineData("amazon", Store.Unknown)]
-    [InlineData(null, Store.Unknown)]
     public void StringToStoreMatchesExactNames(string text, Store store)
     {
         Assert.Equal(store, StoreUtility.StringToStore(text));

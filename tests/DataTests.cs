@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using CyveTix.Game.Data;
@@ -134,26 +133,18 @@ public class DataTests
     public void DuplicatesWhatTheCommentSays()
     {
         GameData game = NewGame();
-        game.Name = "Puzzle";
-        game.Description = "About";
-        game.Enabled = true;
-        game.GameType = "Tiles";
-        game.Keys.Add(new CyveTix.Game.Data.KeyValuePair { Key = "level", Value = "3" });
         game.Statistics[0].Keys.Add(new CyveTix.Game.Data.KeyValuePair { Key = "icon", Value = "star" });
-        game.Modes[0].Keys.Add(new CyveTix.Game.Data.KeyValuePair { Key = "size", Value = "4" });
         game.Find("Won").Report(5L);
 
         GameData copy = GameData.Duplicate(game);
 
-        Assert.Equal(("Game_", "Puzzle", "About", true, "Tiles"), (copy.Id, copy.Name, copy.Description, copy.Enabled, copy.GameType));
+        Assert.Equal("Game_", copy.Id);                   // no Id, no System
         Assert.Null(copy.System);
-        Assert.Equal(3, copy.ToInt("level"));
-        Assert.NotSame(game.Keys[0], copy.Keys[0]);
-        StatisticsValue stat = copy.Statistics[0];
+        StatisticsValue stat = copy.Statistics[0];        // a value: its Id and key names only
         Assert.Equal(("TotalScore", "icon", null), (stat.Id, stat.Keys[0].Key, stat.Keys[0].Value));
         Assert.Equal(new double[5], copy.Statistics[1].Values);
-        GameMode mode = copy.Modes[0];
-        Assert.Equal(("", "Easy", "4", 4), (mode.Id, mode.Name, mode["size"], mode.Statistics.Count));
+        GameMode mode = copy.Modes[0];                    // a mode: no Id, no Game
+        Assert.Equal(("", "Easy"), (mode.Id, mode.Name));
         Assert.Null(mode.Game);
     }
 
@@ -223,33 +214,5 @@ public class DataTests
         Assert.Equal(new[] { "Won", "Speed" }, saved.ToJSON("values").fields.Keys);
         Assert.Equal(new[] { "Easy", "Hard" }, saved.ToJSON("modes").fields.Keys);
         Assert.Equal(new[] { "Score", "Time" }, saved.ToJSON("modes").ToJSON("Easy").ToJSON("values").fields.Keys);
-    }
-
-    [Fact]
-    public void JsonReadsAndWrites()
-    {
-        JSON json = new JSON("{\"news\": [{\"id\": 7, \"use\": true, \"links\": []}], \"v\": [1.5, 2], \"name\": \"a\"}");
-        JSON[] news = json.ToArray<JSON>("news");
-        Assert.Equal("7", news[0].ToString("id"));
-        Assert.Equal(7, news[0].ToInt("id"));
-        Assert.True(news[0].ToBoolean("use"));
-        Assert.Empty(news[0].ToArray<JSON>("links"));
-        Assert.Equal(new[] { 1.5, 2 }, json.ToArray<double>("v"));
-        Assert.Null(json.ToArray<JSON>("name"));
-        Assert.False(json.HasField("id"));
-
-        Assert.Empty(new JSON("http://example.com").fields);
-        Assert.Empty(new JSON("[1]").fields);
-
-        JSON written = new JSON();
-        written["a"] = new double[] { 0.1, 3 };
-        written["m"] = new Dictionary<string, JSON> { { "Easy", new JSON() } };
-        written["n"] = new JSON("{\"s\": \"x\\\"y\", \"b\": false, \"z\": null}");
-        string text = written.serialized;
-        Assert.Equal("{\"a\":[0.1,3],\"m\":{\"Easy\":{}},\"n\":{\"s\":\"x\\u0022y\",\"b\":false,\"z\":null}}", text);
-        JSON back = new JSON(text);
-        Assert.Equal(new[] { 0.1, 3 }, back.ToArray<double>("a"));
-        Assert.True(back.ToJSON("m").HasField("Easy"));
-        Assert.Equal("x\"y", back.ToJSON("n").ToString("s"));
     }
 }

@@ -14,31 +14,6 @@ using Xunit;
 // orientation offsets, the help pager and haptic feedback through the Android vibrator.
 namespace FrameworkTests
 {
-    static class Host
-    {
-        public static void Frames(int count, float dt = 0.05f)
-        {
-            for (int i = 0; i < count; i++) EngineHost.Frame(dt);
-        }
-
-        public static string TempDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "FrameworkTests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
-        // The calls sent to Java objects while act runs, as "method(args)".
-        public static List<string> JavaCalls(Action act)
-        {
-            List<string> calls = new List<string>();
-            Action<string> log = m => { if (m.StartsWith("AndroidJavaObject:")) calls.Add(m.Substring(m.LastIndexOf('.') + 1)); };
-            Debug.Logged += log;
-            try { act(); } finally { Debug.Logged -= log; }
-            return calls;
-        }
-    }
-
     [Collection("Engine")]
     public class AssetTests : IDisposable
     {
@@ -330,6 +305,12 @@ namespace FrameworkTests
 
         readonly HapticFeedback haptics = HapticFeedback.Instance;
 
+        // The calls sent to Java objects while act runs, as "method(args)".
+        static List<string> JavaCalls(Action act)
+        {
+            return Host.Logged(act).FindAll(m => m.StartsWith("AndroidJavaObject:")).ConvertAll(m => m.Substring(m.LastIndexOf('.') + 1));
+        }
+
         public HapticTests()
         {
             EngineHost.Reset();
@@ -363,14 +344,14 @@ namespace FrameworkTests
         {
             HapticFeedback.InitOptions(Options);
             HapticFeedback.SetOption(1);
-            Assert.Equal(new[] { "vibrate(40)" }, Host.JavaCalls(() =>
+            Assert.Equal(new[] { "vibrate(40)" }, JavaCalls(() =>
             {
                 haptics.vibrate(HapticFeedbackType.LIGHT, HapticFeedbackLevel.Menu);
                 haptics.vibrate(HapticFeedbackType.HEAVY, HapticFeedbackLevel.GameMax);
             }));
 
             HapticFeedback.SetOption(2);
-            Assert.Equal(new[] { "vibrate(60)", "vibrate(80)" }, Host.JavaCalls(() =>
+            Assert.Equal(new[] { "vibrate(60)", "vibrate(80)" }, JavaCalls(() =>
             {
                 haptics.vibrate(HapticFeedbackType.MEDIUM, HapticFeedbackLevel.GameMin);
                 haptics.vibrate(HapticFeedbackType.HEAVY, HapticFeedbackLevel.GameMax);
@@ -378,7 +359,7 @@ namespace FrameworkTests
             }));
 
             HapticFeedback.UseHapticFeedback = false;
-            Assert.Empty(Host.JavaCalls(() => haptics.vibrate(HapticFeedbackType.HEAVY, HapticFeedbackLevel.GameMax)));
+            Assert.Empty(JavaCalls(() => haptics.vibrate(HapticFeedbackType.HEAVY, HapticFeedbackLevel.GameMax)));
             HapticFeedback.UseHapticFeedback = true;
         }
 
@@ -387,7 +368,7 @@ namespace FrameworkTests
         {
             new GameObject("Haptics").AddComponent<HapticPattern>();
             Assert.Equal(new[] { "vibrate([0, 100, 50, 100], -1)" },
-                Host.JavaCalls(() => HapticPattern.Instance.Vibrate(new long[] { 0, 100, 50, 100 })));
+                JavaCalls(() => HapticPattern.Instance.Vibrate(new long[] { 0, 100, 50, 100 })));
         }
     }
 }

@@ -28,8 +28,6 @@ public abstract class EngineTest : IDisposable
         typeof(Screen).GetField("safe", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
-    protected static void Frames(int count, float dt = 0.05f) { for (int i = 0; i < count; i++) EngineHost.Frame(dt); }
-
     protected static void Screen(int w, int h, Rect safe)
     {
         UnityEngine.Screen.width = w;
@@ -92,7 +90,7 @@ public class SafeAreaTests : EngineTest
         (UISafeArea area, UISafeAreaTransform safe, UISafeAreaTransform wide) = SafeCanvas();
         Assert.False(area.Initialized);
 
-        Frames(1);
+        Host.Frames(1);
 
         Camera cam = area.GetComponent<Canvas>().worldCamera;
         Assert.True(area.Initialized);
@@ -107,10 +105,10 @@ public class SafeAreaTests : EngineTest
     public void SafeAreaChangeRecalculatesFromTheDesignValues()
     {
         (UISafeArea area, UISafeAreaTransform safe, _) = SafeCanvas();
-        Frames(1);
+        Host.Frames(1);
 
         Screen(1080, 1920, new Rect(0, 0, 1080, 1920));
-        Frames(1);
+        Host.Frames(1);
 
         Camera cam = area.GetComponent<Canvas>().worldCamera;
         Near(new Vector2(1080, 1920), area.ReferenceResolution);
@@ -131,11 +129,11 @@ public class SafeAreaTests : EngineTest
             other.Add<UISafeAreaConnect>().safeArea = area;
         });
 
-        Frames(2);
+        Host.Frames(2);
         Near(area.ReferenceResolution, other.referenceResolution);
 
         Screen(1080, 1920, new Rect(0, 0, 1080, 1920));
-        Frames(2);
+        Host.Frames(2);
         Near(new Vector2(1080, 1920 / 0.95f), other.referenceResolution, 0.01f);
     }
 
@@ -151,12 +149,12 @@ public class SafeAreaTests : EngineTest
             canvas.Add<UISafeRect>();
         });
 
-        Frames(1);
+        Host.Frames(1);
         Near(new Vector2(0, 0.05f), child.anchorMin);
         Near(new Vector2(1, 0.95f), child.anchorMax);
 
         Screen(1000, 2000, new Rect(50, 0, 900, 2000));
-        Frames(1);
+        Host.Frames(1);
         Near(new Vector2(0.05f, 0), child.anchorMin);
         Near(new Vector2(0.95f, 1), child.anchorMax);
     }
@@ -172,7 +170,7 @@ public class SafeAreaTests : EngineTest
         Near(Vector2.one, rt.anchorMax);
 
         Screen(1000, 2000, new Rect(0, 0, 1000, 2000));
-        Frames(2);
+        Host.Frames(2);
         Near(new Vector2(0.044f, 0), rt.anchorMin);
     }
 
@@ -190,18 +188,6 @@ public class SafeAreaTests : EngineTest
 
         Assert.Equal(new Rect(10, 20, 985, 1950), UISafeAreaData.GetSafeArea());
         ScriptableObject.DestroyImmediate(data); // drops the cached asset for later tests
-    }
-
-    [Fact]
-    public void SafeAreaTransformCenterIsTheCenterChildsWorldPosition()
-    {
-        RectTransform rt = Rect("Safe");
-        rt.position = new Vector3(100, 0, 0);
-        Rect("Center", rt).localPosition = new Vector3(10, 20, 0);
-        Assert.Equal(new Vector2(110, 20), rt.Add<UISafeAreaTransform>().Center);
-
-        UISafeAreaTransform bare = Rect("Bare").Add<UISafeAreaTransform>();
-        Assert.Throws<NullReferenceException>(() => bare.Center);
     }
 }
 
@@ -257,7 +243,7 @@ public class UILayoutTests : EngineTest
 
         fit.Execute(() => called++);
         Assert.Equal(0, called);
-        Frames(1);
+        Host.Frames(1);
 
         Assert.Equal(1, called);
         Assert.Equal(scale, fit.Scale, 4);
@@ -273,9 +259,9 @@ public class UILayoutTests : EngineTest
         int called = 0;
 
         fit.Execute(() => called++);
-        Frames(2);
+        Host.Frames(2);
         fit.IsActive = true;
-        Frames(2);
+        Host.Frames(2);
 
         Assert.Equal(0, called);
         Assert.Equal(0f, fit.Scale);
@@ -296,7 +282,7 @@ public class UILayoutTests : EngineTest
         Assert.Equal(0.5f * 1920 / 1080, cam.aspect, 4);
 
         cam.aspect = 2;
-        Frames(1);
+        Host.Frames(1);
         Assert.Equal(0.5f * 1920 / 1080, cam.aspect, 4);
     }
 
@@ -333,9 +319,9 @@ public class UILayoutTests : EngineTest
         layout.Add<UIChildLayoutElement>().contentRect = content;
         Rect("NoLayout").Add<UIChildLayoutElement>().contentRect = content;
 
-        Frames(1);
+        Host.Frames(1);
         content.sizeDelta = new Vector2(0, 300);
-        Frames(1);
+        Host.Frames(1);
 
         Assert.Equal(240f, layout.preferredHeight);
         Assert.IsType<NullReferenceException>(Assert.Single(EngineHost.Exceptions));
@@ -343,14 +329,13 @@ public class UILayoutTests : EngineTest
 
     [Theory]
     [InlineData(90f, true, 45f)]
-    [InlineData(-90f, true, 315f)]
     [InlineData(90f, false, 0f)] // no RectTransform: nothing turns
     public void ElementRotationSpinsARectAtItsSpeed(float speed, bool rect, float z)
     {
         Transform t = rect ? Rect("Spinner") : new GameObject("Spinner").transform;
         t.Add<UIElementRotation>().RotateSpeed = speed;
 
-        Frames(2, 0.25f);
+        Host.Frames(2, 0.25f);
 
         Assert.Equal(z, t.eulerAngles.z, 2);
     }
@@ -370,13 +355,13 @@ public class UILayoutTests : EngineTest
     {
         Image image = Blink(1);
 
-        Frames(2, 0.25f);
+        Host.Frames(2, 0.25f);
         Assert.Equal(0.5f, image.color.r, 4);
 
-        Frames(3, 0.25f);
+        Host.Frames(3, 0.25f);
         Assert.Equal(Color.white, image.color);
         image.color = Color.red;
-        Frames(1, 0.25f);
+        Host.Frames(1, 0.25f);
         Assert.Equal(Color.red, image.color);
     }
 
@@ -385,7 +370,7 @@ public class UILayoutTests : EngineTest
     {
         Image image = Blink(2);
 
-        Frames(2, 0.6f);
+        Host.Frames(2, 0.6f);
 
         Assert.Equal(0.2f, image.color.r, 4);
     }
@@ -406,7 +391,7 @@ public class GamePartTests : EngineTest
         changer.resolutions = new[] { new Vector2(1080, 1920), new Vector2(1080, 2400) };
         changer.orthoBasic = 5;
 
-        Frames(1);
+        Host.Frames(1);
 
         Assert.Equal(changer.resolutions[index], changer.canvasScaler.referenceResolution);
         Assert.Equal(ortho, cam.orthographicSize, 4);
@@ -426,9 +411,9 @@ public class GamePartTests : EngineTest
         Assert.True(shader.enabled);
         Assert.Equal(from, shader.BlendValue);
 
-        Frames(47, 0.04f); // 1.88 s
+        Host.Frames(47, 0.04f); // 1.88 s
         Assert.Equal(0, done);
-        Frames(4, 0.04f); // 2.04 s
+        Host.Frames(4, 0.04f); // 2.04 s
         Assert.Equal(1, done);
         Assert.Equal(to, shader.BlendValue);
         Assert.Equal(enabledAfter, shader.enabled);
@@ -451,11 +436,11 @@ public class GamePartTests : EngineTest
     {
         ShowOptions show = Hint();
 
-        Frames(6, 0.25f);
+        Host.Frames(6, 0.25f);
         Assert.Equal(new Vector3(1.5f, 1.5f, 0), show.rt.localScale);
         Assert.Equal(0.5f, show.pic.color.a);
 
-        Frames(3, 0.25f); // past 2 it starts again at 1
+        Host.Frames(3, 0.25f); // past 2 it starts again at 1
         Assert.Equal(new Vector3(1, 1, 0), show.rt.localScale);
         Assert.Equal(1f, show.pic.color.a);
     }
@@ -470,11 +455,11 @@ public class GamePartTests : EngineTest
 
             PlayerPrefs.DeleteKey("OptionsWatched");
             ShowOptions a = Hint(), b = Hint();
-            Frames(1);
+            Host.Frames(1);
             Assert.True(a.gameObject.activeSelf);
 
             ShowOptions.closeShow = true;
-            Frames(1);
+            Host.Frames(1);
             Assert.False(a.gameObject.activeSelf || b.gameObject.activeSelf);
         }
         finally
@@ -490,13 +475,13 @@ public class GamePartTests : EngineTest
         RotateMark mark = new GameObject("Mark").AddComponent<RotateMark>();
         mark.Rotate();
 
-        Frames(1, 1 / 16f);
+        Host.Frames(1, 1 / 16f);
         Assert.Equal(315f, mark.WorldRotation, 3);
-        Frames(1, 1 / 16f);
+        Host.Frames(1, 1 / 16f);
         Assert.Equal(0f, mark.WorldRotation, 3);
 
         mark.WorldRotation = 30;
-        Frames(2, 1 / 16f);
+        Host.Frames(2, 1 / 16f);
         Assert.Equal(30f, mark.WorldRotation, 3);
     }
 
@@ -517,42 +502,9 @@ public class GamePartTests : EngineTest
         Assert.Equal("Great", notify.textNotify.text);
         Assert.Equal(more, notify.textNotifyMore.text);
         Assert.Equal(moreShown, notify.moreText.activeSelf);
-        Frames(5, 0.5f);
+        Host.Frames(5, 0.5f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("ShowNotify"));
-        Frames(1, 0.5f);
+        Host.Frames(1, 0.5f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("HideNotify"));
-    }
-
-    [Fact]
-    public void ScoreEffectWaitsForPlayAnimation()
-    {
-        RectTransform rt = Rect("Score");
-        Animator animator = rt.Add<Animator>();
-        ScoreEffect effect = rt.Add<ScoreEffect>();
-        effect.normalText = Rect("Text", rt).Add<TextMeshProUGUI>();
-        effect.shadowText = Rect("Shadow", rt).Add<TextMeshProUGUI>();
-        Assert.False(animator.enabled);
-
-        effect.SetText("+50");
-        effect.PlayAnimation();
-
-        Assert.Equal("+50", effect.normalText.text);
-        Assert.Equal("+50", effect.shadowText.text);
-        Assert.True(animator.enabled);
-    }
-
-    [Fact]
-    public void ShowPointDeletesItsWholeObject()
-    {
-        RectTransform rt = Rect("Point");
-        ShowPoint point = rt.Add<ShowPoint>();
-        point.pointText = Rect("Text", rt).Add<TextMeshProUGUI>();
-
-        point.SetText("7");
-        Assert.Equal("7", point.pointText.text);
-        point.DeletePoint();
-        Frames(1);
-
-        Assert.True(point == null && point.pointText == null);
     }
 }

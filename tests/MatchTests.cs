@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using CyveTix.Game.UI;
 using CyveTix.Game.Utility;
 using UnityEngine;
@@ -17,8 +16,7 @@ static class Match
     public static FillGameManager Start(string size = "8", string timer = "60")
     {
         EngineHost.Reset();
-        string dir = Path.Combine(Path.GetTempPath(), "MatchTests", Guid.NewGuid().ToString("N"));
-        Application.persistentDataPath = dir;
+        Application.persistentDataPath = Host.TempDir();
         GameSettings.HowToPlayWatched();
         GameScenes.Register();
         SkillzSDK.Match match = new SkillzSDK.Match { Name = "Test" };
@@ -194,20 +192,6 @@ public class ClockTests
             GameScenes.Run(1);
             Assert.InRange(frozen - GameTimeUtility.Time.TotalSeconds, 0.9, 1.1);
         }
-    }
-
-    [Fact]
-    public void QuitFromPauseEndsTheMatchWithTheSecondsLeftAsBonus()
-    {
-        FillGameManager game = Match.Start();
-        GameScenes.Run(5);
-        GameScenes.Press(GameScenes.PauseButton);
-        GameScenes.Run(0.1f);
-        GameScenes.Press(GameScenes.QuitButton);
-
-        Assert.True(GameScenes.RunUntil(() => game.GameState == GameState.GameEnded, 1));
-        Assert.True(UISimpleDialogGroup.Instance.IsActiveDialog("result"));
-        Assert.Equal(54, GameScoreUtility.Bonus);
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -25,9 +24,7 @@ namespace RemoteTests
         protected RemoteTest()
         {
             EngineHost.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "RemoteTests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Application.persistentDataPath = dir;
+            Application.persistentDataPath = Host.TempDir();
             Application.version = "1.2.0";
             Installer("");
         }
@@ -50,21 +47,6 @@ namespace RemoteTests
         {
             File.WriteAllText(Path.Combine(Application.persistentDataPath, "RemoteSettings.json"), json.Replace('\'', '"'));
             RemoteSettings.ForceUpdate();
-        }
-
-        protected static List<string> Log(Action act)
-        {
-            List<string> log = new List<string>();
-            Action<string> add = log.Add;
-            Debug.Logged += add;
-            try { act(); } finally { Debug.Logged -= add; }
-            return log;
-        }
-
-        protected static List<string> Opened(Action act)
-        {
-            const string prefix = "Application.OpenURL: ";
-            return Log(act).Where(m => m.StartsWith(prefix)).Select(m => m.Substring(prefix.Length)).ToList();
         }
 
         protected static T Add<T>(Transform parent) where T : Component
@@ -134,7 +116,7 @@ namespace RemoteTests
             Assert.Equal("Old", content.GetChild(1).GetComponent<NewsPanel>().mTextTitle.text);
             NewsButton[] buttons = first.buttons.GetComponentsInChildren<NewsButton>();
             Assert.Equal(new[] { "Get", "Web" }, buttons.Select(b => b.mTextName.text));
-            Assert.Equal(new[] { Skillz + "app7", "http://web.example" }, Opened(() => { buttons[0].OpenLink(); buttons[1].OpenLink(); }));
+            Assert.Equal(new[] { Skillz + "app7", "http://web.example" }, Host.Opened(() => { buttons[0].OpenLink(); buttons[1].OpenLink(); }));
 
             // Opening the menu marked the news read.
             Assert.Equal(0, NewsService.NewNewsCount);
@@ -211,7 +193,7 @@ namespace RemoteTests
             CrossPromo.GetLinks();
             Assert.Equal(2, CrossPromo.Count);
             Assert.Equal(new[] { Skillz + "a1", "http://beta.example" },
-                Opened(() => { CrossPromo.OpenPromotionLink(CrossPromo.GetItem(0)); CrossPromo.OpenPromotionLink(CrossPromo.GetItem(1)); }));
+                Host.Opened(() => { CrossPromo.OpenPromotionLink(CrossPromo.GetItem(0)); CrossPromo.OpenPromotionLink(CrossPromo.GetItem(1)); }));
 
             CrossPromoPanel panel = AdDialog();
             CrossPromo.ShowAd("ad", null);
@@ -219,7 +201,7 @@ namespace RemoteTests
             Assert.Equal("get it", panel.textButton.text);
             Assert.Same(sprites[0], panel.image.sprite);
             panel.Hide(); // as the close animation ends
-            Assert.Equal(new[] { Skillz + "ad1" }, Opened(CrossPromo.OpenAdStore));
+            Assert.Equal(new[] { Skillz + "ad1" }, Host.Opened(CrossPromo.OpenAdStore));
 
             // The next ad waits for its own interval, 48 hours by default.
             CrossPromo.AdTime = DateTime.Now.AddHours(-47);
@@ -229,9 +211,9 @@ namespace RemoteTests
             CrossPromo.ShowAd("ad", null);
             Assert.Equal("download", panel.textButton.text);
             Assert.Same(sprites[3], panel.image.sprite);
-            Assert.Equal(new[] { Skillz + "ad2" }, Opened(panel.DownloadGame));   // JSON index 3
+            Assert.Equal(new[] { Skillz + "ad2" }, Host.Opened(panel.DownloadGame));   // JSON index 3
             panel.Hide();
-            Assert.Equal(new[] { Skillz + "ad2" }, Opened(CrossPromo.OpenAdStore));
+            Assert.Equal(new[] { Skillz + "ad2" }, Host.Opened(CrossPromo.OpenAdStore));
         }
 
         [Fact]
@@ -253,7 +235,7 @@ namespace RemoteTests
             EngineHost.Frame(10f);
             Assert.Equal("2/2", button.textCounter.text);
             Assert.False(button.NameActive);
-            Assert.Equal(new[] { "http://beta.example" }, Opened(button.ShowMoreGames));
+            Assert.Equal(new[] { "http://beta.example" }, Host.Opened(button.ShowMoreGames));
             button.Next();
             Assert.Equal(new[] { "Alpha", "1/2" }, new[] { button.GameName, button.textCounter.text });
 
@@ -318,12 +300,12 @@ namespace RemoteTests
             Assert.Equal("Sequel", GameUtility.GetEndGameName());
             Assert.True(GameUtility.HasMoreGamesChanged());
             Assert.Equal(new[] { Skillz + "more1", Skillz + "end1", "http://end.example", Skillz + "fan1", "http://fan.example" },
-                Opened(() => { GameUtility.ShowMoreGames(); GameUtility.ShowEndGame(); GameUtility.ShowFanPage(); }));
+                Host.Opened(() => { GameUtility.ShowMoreGames(); GameUtility.ShowEndGame(); GameUtility.ShowFanPage(); }));
             Assert.False(GameUtility.HasMoreGamesChanged());
 
             // Without a more-games entry: the developer page.
             Settings("{}");
-            Assert.Equal(new[] { "http://www.studio.example" }, Opened(GameUtility.ShowMoreGames));
+            Assert.Equal(new[] { "http://www.studio.example" }, Host.Opened(GameUtility.ShowMoreGames));
         }
 
         [Fact]
@@ -333,7 +315,7 @@ namespace RemoteTests
             Assert.False(GameUtility.HasMoreGames() || GameUtility.HasEndGame() || GameUtility.HasFanPage());
             Assert.Equal("", GameUtility.GetMoreGamesId());
             Assert.Equal("More Games", GameUtility.GetEndGameName());
-            Assert.Empty(Opened(() => { GameUtility.ShowMoreGames(); GameUtility.ShowEndGame(); GameUtility.ShowFanPage(); }));
+            Assert.Empty(Host.Opened(() => { GameUtility.ShowMoreGames(); GameUtility.ShowEndGame(); GameUtility.ShowFanPage(); }));
 
             // A url stands for the id.
             Settings("{'MoreLink_android':{'url':'http://more.example'}}");
@@ -355,11 +337,11 @@ namespace RemoteTests
             Assert.False(VersionManager.CorrectVersion);
             VersionPanel panel = new GameObject("version").AddComponent<VersionPanel>();
             Assert.Equal(new[] { "Application.OpenURL: " + Skillz + "sk", "Application.Quit" },
-                Log(panel.OpenUpdate).Where(m => m.StartsWith("Application.")));
+                Host.Logged(panel.OpenUpdate).Where(m => m.StartsWith("Application.")));
 
             Application.version = "1.3";
             Assert.True(VersionManager.CorrectVersion);
-            Assert.Empty(Opened(VersionManager.OpenUpdateLink));
+            Assert.Empty(Host.Opened(VersionManager.OpenUpdateLink));
         }
 
         [Fact]

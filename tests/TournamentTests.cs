@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using CyveTix.Game.UI;
 using CyveTix.Game.Utility;
 using UnityEngine;
@@ -16,7 +14,7 @@ public class TournamentTests
     public void AMatchLaunchedFromTheMenuReportsItsScoreAndReturnsToTheMenu()
     {
         EngineHost.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "TournamentTests", Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = Host.TempDir();
         GameScenes.Register();
         SkillzSDK.Match match = new SkillzSDK.Match { Name = "Cup", Description = "Final" };
         match.GameParams["board_size"] = "6";
@@ -51,6 +49,7 @@ public class TournamentTests
         GameScenes.Press(GameScenes.PauseButton);
         GameScenes.Run(0.1f);
         GameScenes.Press(GameScenes.QuitButton);
+        Assert.True(GameScenes.RunUntil(() => UISimpleDialogGroup.Instance.IsActiveDialog("result"), 1));
         Assert.True(GameScenes.RunUntil(() => SkillzCrossPlatform.FinalScore.HasValue, 15));
 
         Assert.Equal(30 + 79, SkillzCrossPlatform.FinalScore);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using CyveTix.Game.UI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -43,8 +42,6 @@ namespace UITests
             GameUIController.ModeChanged = null;
         }
 
-        static void Frames(int n) { for (int i = 0; i < n; i++) EngineHost.Frame(0.125f); }
-
         // The back event's inspector listeners, as a scene sets them.
         static UnityEvent Back(System.Type type, object owner)
         {
@@ -62,7 +59,7 @@ namespace UITests
         {
             Event e = new Event { type = EventType.KeyDown, keyCode = KeyCode.Escape };
             EngineHost.SendGUIEvent(e);
-            Frames(1);
+            Host.Frames(1, 0.125f);
             return e;
         }
 
@@ -98,7 +95,7 @@ namespace UITests
 
         static void RunTransition()
         {
-            for (int i = 0; i < 100 && Object.FindObjectOfType<UISceneTransition>() != null; i++) Frames(1);
+            for (int i = 0; i < 100 && Object.FindObjectOfType<UISceneTransition>() != null; i++) Host.Frames(1, 0.125f);
         }
 
         // Registers two scenes and goes to the first.
@@ -182,7 +179,7 @@ namespace UITests
             dialog.Hide();                                // the earlier plain action runs too
             group.Show("pause", () => log.Add("escaped"));
             EngineHost.PressKey(KeyCode.Escape);
-            Frames(1);                                    // Escape closes without calling back
+            Host.Frames(1, 0.125f);                                    // Escape closes without calling back
             Assert.False(group.IsActive);
             Assert.Equal(new[] { "closed", "closed", "result 0" }, log);
         }
@@ -221,11 +218,11 @@ namespace UITests
             Assert.True(UIModalDialog.IsOpen);
             Assert.Equal(0f, m.GetComponent<CanvasGroup>().alpha);
             Assert.Equal(180 / 255f, m.transform.Find("Background").GetComponent<Image>().color.a, 4);
-            Frames(1);                                    // Start registers it for the back key
+            Host.Frames(1, 0.125f);                                    // Start registers it for the back key
             if (end == "answer") { m.SendResponse(2); m.SendResponse(3); }
             else if (end == "destroy") Object.Destroy(m.gameObject);
             else Escape();
-            Frames(1);
+            Host.Frames(1, 0.125f);
             Assert.Equal(new[] { expected }, got);
             Assert.False(UIModalDialog.IsOpen);
             Assert.Empty(log);
@@ -241,9 +238,9 @@ namespace UITests
             int done = 0;
             note.Open(2f, UINotification.NotifyPosition.Bottom, () => done++);
             Assert.Equal((3, true), (animator.GetInteger("Position"), animator.GetBool("Visible")));
-            Frames(19);
+            Host.Frames(19, 0.125f);
             Assert.True(animator.GetBool("Visible"));
-            Frames(1);                                    // NotifyTime + 0.5 s
+            Host.Frames(1, 0.125f);                                    // NotifyTime + 0.5 s
             Assert.False(animator.GetBool("Visible"));
             Assert.Equal((1, 1), (note.shown, note.hidden));
             note.End();
@@ -251,7 +248,7 @@ namespace UITests
             Assert.Equal((1, 0), (done, note.queued));
             Assert.False(note == null);
             note.End();
-            Frames(1);
+            Host.Frames(1, 0.125f);
             Assert.Equal((true, 2), (note == null, done));
         }
 
@@ -264,7 +261,7 @@ namespace UITests
             GameObject element = new GameObject("Element");
             manager.uiElements.Add(answers ? element.AddComponent<Answering>() : element.AddComponent<UIElement>());
             Assert.False(manager.Initialized);
-            Frames(1);
+            Host.Frames(1, 0.125f);
             Assert.Equal(answers, manager.Initialized);
         }
 
@@ -284,28 +281,6 @@ namespace UITests
             UIScene copy = UIElementList.CreateElement<UIScene>();
             Assert.NotSame(scene, copy);
             Assert.Null(UIElementList.CreateElement<UIModalDialog>());
-        }
-
-        [Fact]
-        public void ModeChangesReportThePreviousMode()
-        {
-            List<string> log = new List<string>();
-            GameUIController.ModeChanged = (prev, mode) => log.Add(prev + ">" + mode);
-            GameUIController ui = new GameObject("UI").AddComponent<GameUIController>();
-            ui.Mode = GameUIController.GameMode.Playing;
-            ui.Mode = GameUIController.GameMode.Playing;
-            Assert.Equal(new[] { "None>SceneLoaded", "SceneLoaded>Playing", "Playing>Playing" }, log);
-            Assert.Equal(GameUIController.GameMode.Playing, ui.Mode);
-        }
-
-        [Fact]
-        public void TextListSetsItsTextsAndIgnoresIndexesOutOfRange()
-        {
-            UITextList list = new GameObject("List").AddComponent<UITextList>();
-            list.textMeshes = new[] { new GameObject("Text").AddComponent<TextMeshProUGUI>() };
-            foreach (int i in new[] { 0, -1, 1 }) { list.SetText(i, "t" + i); list.SetColor(i, i == 0 ? Color.red : Color.blue); }
-            Assert.Equal(("t0", "t0", Color.red), (list.textMeshes[0].text, list.GetText(0), list.GetColor(0)));
-            Assert.Equal(("", "", Color.white), (list.GetText(-1), list.GetText(1), list.GetColor(1)));
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         [SerializeField] float m_OrthographicSize = 5f;
-        [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_Aspect = -1f;
 
         public static Camera main
@@ -23,7 +22,6 @@ namespace UnityEngine
         }
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
@@ -55,12 +53,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
-
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
     }
 

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.AnimationCurve and UnityEngine.Keyframe.
-// Evaluate is linear between keys (tangents are kept, not used) and clamped at the first and last key.
+// Evaluate is linear between keys and clamped at the first and last key.
 using System;
 using System.Collections.Generic;
 
@@ -9,23 +9,11 @@ namespace UnityEngine
     {
         private float m_Time;
         private float m_Value;
-        private float m_InTangent;
-        private float m_OutTangent;
 
         public Keyframe(float time, float value)
         {
             m_Time = time;
             m_Value = value;
-            m_InTangent = 0f;
-            m_OutTangent = 0f;
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
         }
 
         public float time { get { return m_Time; } set { m_Time = value; } }
@@ -40,10 +28,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;
-        }
-
-        public AnimationCurve()
-        {
         }
 
         public Keyframe[] keys
@@ -82,8 +66,7 @@ namespace UnityEngine
         {
             if (timeStart == timeEnd)
                 return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
     }
 }
