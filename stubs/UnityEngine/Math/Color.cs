@@ -1,10 +1,9 @@
 // Stands in for Unity's UnityEngine.Color.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Color : IEquatable<Color>, IFormattable
+    public struct Color : IEquatable<Color>
     {
         public float r;
         public float g;
@@ -54,15 +53,6 @@ namespace UnityEngine
             return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
         }
 
-        public override string ToString() { return ToString(null, null); }
-
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format))
-                format = "F3";
-            if (formatProvider == null)
-                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            return string.Format("RGBA({0}, {1}, {2}, {3})", r.ToString(format, formatProvider), g.ToString(format, formatProvider), b.ToString(format, formatProvider), a.ToString(format, formatProvider));
-        }
+        public override string ToString() { return Mathf.Format("RGBA({0}, {1}, {2}, {3})", "F3", r, g, b, a); }
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for Unity's UnityEngine.Mathf.
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -53,5 +54,11 @@ namespace UnityEngine
         }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+        /// <summary>The values in the pattern, each in the number format of the invariant culture.</summary>
+        internal static string Format(string pattern, string number, params float[] values)
+        {
+            return string.Format(pattern, Array.ConvertAll(values, v => (object)v.ToString(number, CultureInfo.InvariantCulture)));
+        }
     }
 }

@@ -1,10 +1,9 @@
 // Stands in for Unity's UnityEngine.Rect.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Rect : IEquatable<Rect>, IFormattable
+    public struct Rect : IEquatable<Rect>
     {
         private float m_XMin;
         private float m_YMin;
@@ -98,15 +97,6 @@ namespace UnityEngine
             return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
         }
 
-        public override string ToString() { return ToString(null, null); }
-
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format))
-                format = "F2";
-            if (formatProvider == null)
-                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            return string.Format("(x:{0}, y:{1}, width:{2}, height:{3})", x.ToString(format, formatProvider), y.ToString(format, formatProvider), width.ToString(format, formatProvider), height.ToString(format, formatProvider));
-        }
+        public override string ToString() { return Mathf.Format("(x:{0}, y:{1}, width:{2}, height:{3})", "F2", x, y, width, height); }
     }
 }

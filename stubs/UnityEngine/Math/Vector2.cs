@@ -1,10 +1,9 @@
 // Stands in for Unity's UnityEngine.Vector2.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Vector2 : IEquatable<Vector2>, IFormattable
+    public struct Vector2 : IEquatable<Vector2>
     {
         public const float kEpsilon = 0.00001f;
 
@@ -82,15 +81,6 @@ namespace UnityEngine
 
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
 
-        public override string ToString() { return ToString(null, null); }
-
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format))
-                format = "F2";
-            if (formatProvider == null)
-                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            return string.Format("({0}, {1})", x.ToString(format, formatProvider), y.ToString(format, formatProvider));
-        }
+        public override string ToString() { return Mathf.Format("({0}, {1})", "F2", x, y); }
     }
 }
