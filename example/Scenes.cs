@@ -199,14 +199,13 @@ public static class GameScenes
         help.horizontal = help.gameObject.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
         help.horizontal.content = UI("Pages", help.transform);
         RectTransform marks = UI("PageMarks", help.transform);
+        help.pageMark = UI("PageMark", marks);
         for (int i = 0; i < 3; i++)
         {
             UI("Page" + i, help.horizontal.content);
             if (i > 0)
                 UI("Slot" + i, marks);
         }
-        help.pageMark = UI("PageMark", marks);
-        help.pageMark.SetSiblingIndex(0);
         help.buttonText = Text("ButtonText", help.transform);
         HelpButton = MakeButton("Next", help.transform, help.Next);
         help.horizontal.OnSelectionPageChangedEvent.AddPersistentListener(page => help.PageChange());
