@@ -148,6 +148,16 @@ public class PlacementTests
         Assert.True(GameScenes.RunUntil(() => game.GameState == GameState.GameEnded, 2));
         Assert.True(UISimpleDialogGroup.Instance.IsActiveDialog("result"));
         Assert.Empty(EngineHost.Exceptions);
+
+        // Without its clips the panel hides at the second Close, and hiding takes the total row too.
+        ResultPanel result = GameScenes.Result;
+        Assert.True(GameScenes.RunUntil(() => result.finalResultTransform.childCount == 1, 5));
+        UnityEngine.Object.Destroy(result.GetComponent<Animator>());
+        GameScenes.Run(0.1f);
+        result.Close();
+        GameScenes.Run(0.1f);
+        Assert.False(result.IsActive);
+        Assert.Equal(0, result.finalResultTransform.childCount);
     }
 
     [Fact]

@@ -39,7 +39,8 @@ public class GameNotify : MonoBehaviour
     }
 
     /// <summary>
-    /// The extra line is hidden when more is empty. Each Show schedules Hide 3 s later.
+    /// The extra line is hidden when more is empty. Each Show schedules Hide 3 s later, in place of
+    /// one an earlier Show scheduled.
     /// </summary>
     public void Show(string msg,string more="")
     {
@@ -49,6 +50,7 @@ public class GameNotify : MonoBehaviour
 
         animator.Play("ShowNotify" ,0);
 
+        CancelInvoke("Hide");
         Invoke("Hide", 3.0f);
     }
 

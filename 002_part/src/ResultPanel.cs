@@ -58,7 +58,7 @@ public class ResultPanel : UISimpleDialog
     }
 
     /// <summary>
-    /// Destroying the color rows lets the next Show start with an empty list.
+    /// Destroying the color and total rows lets the next Show start with an empty list.
     /// </summary>
     private void OnDisable()
     {
@@ -152,6 +152,7 @@ public class ResultPanel : UISimpleDialog
             AudioManager.PlaySound("result");
 
             ColorResult r = Instantiate(finalResultPrefab, finalResultTransform);
+            results.Add(r);
             // The total is bonus plus score with en-US grouping, so 1200 + 90 shows "1,290".
             r.Value=(bonus + score).ToString("n0", new CultureInfo("en-US"));
 
@@ -192,7 +193,7 @@ public class ResultPanel : UISimpleDialog
         {
             AudioManager.PlaySound("button");
             AudioManager.PlaySound("dialog");
-            ShowAnimation("HidePausePanel");
+            HideAnimation("HidePausePanel");
         }
     }
 
