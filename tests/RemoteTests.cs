@@ -299,7 +299,8 @@ namespace RemoteTests
             Assert.Equal("more1", GameUtility.GetMoreGamesId());
             Assert.Equal("Sequel", GameUtility.GetEndGameName());
             Assert.True(GameUtility.HasMoreGamesChanged());
-            Assert.Equal(new[] { Skillz + "more1", Skillz + "end1", "http://end.example", Skillz + "fan1", "http://fan.example" },
+            // With both an id and a url, the store page alone opens.
+            Assert.Equal(new[] { Skillz + "more1", Skillz + "end1", Skillz + "fan1" },
                 Host.Opened(() => { GameUtility.ShowMoreGames(); GameUtility.ShowEndGame(); GameUtility.ShowFanPage(); }));
             Assert.False(GameUtility.HasMoreGamesChanged());
 
@@ -348,7 +349,7 @@ namespace RemoteTests
         public void VersionRangeIsInclusiveForTheInstallersStore()
         {
             Settings(Versions);
-            foreach ((string version, bool correct) in new[] { ("1.1", true), ("1.5", true), ("1.5.1", false), ("1.0.9", false) })
+            foreach ((string version, bool correct) in new[] { ("1.1", true), ("1.5", true), ("1.5.1", false), ("1.0.9", false), ("1.0.10", false) })
             {
                 Application.version = version;
                 Assert.Equal(correct, VersionManager.CorrectVersion);

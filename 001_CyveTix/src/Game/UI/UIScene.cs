@@ -73,6 +73,11 @@ namespace CyveTix.Game.UI
 
         }
 
+        private void OnEnable()
+        {
+            UIManager.Instance.AddEventListener(this);
+        }
+
         private void OnDisable()
         {
             UIManager.Instance.RemoveEventListener(this);

@@ -379,6 +379,11 @@ namespace CyveTix.Game.UI
             // Kept for SaveShot; each capture replaces the last. The sprite keeps the texture
             // alive at 1 pixel per unit, pivoted at its centre.
             bytes = thumbnail.EncodeToPNG();
+            if (ThumbnailSprite != null)
+            {
+                Destroy(ThumbnailSprite.texture);
+                Destroy(ThumbnailSprite);
+            }
             ThumbnailSprite = Sprite.Create(thumbnail, new Rect(0.0f, 0.0f, thumbnail.width, thumbnail.height), new Vector2(0.5f, 0.5f), 1.0f);
         }
     }

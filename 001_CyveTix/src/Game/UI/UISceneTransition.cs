@@ -265,6 +265,7 @@ namespace CyveTix.Game.UI
                     {
                         // Clearing Instance lets the next SwitchScene call go through.
                         Instance = null;
+                        Destroy(fadeTexture);
                         Destroy(gameObject);
                         break;
                     }

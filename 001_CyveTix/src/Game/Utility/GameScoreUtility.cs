@@ -153,7 +153,7 @@ namespace CyveTix.Game.Utility
             return vivalue;
         }
 
-        private int[] digits = { 0, 1, 10, 100, 1000, 10000, 100000, 1000000, 10000000 };
+        private int[] digits = { 0, 1, 10, 100, 1000, 10000, 100000, 1000000, 10000000, 100000000, 1000000000 };
 
 
         /// <summary>

@@ -146,7 +146,7 @@ namespace CyveTix.Game.Utility
                         MoreGamesId = data.ToString("id");
                         StoreUtility.OpenStore(data.ToString("id"));
                     }
-                    if (data.HasField("url"))
+                    else if (data.HasField("url"))
                     {
                         MoreGamesId = data.ToString("url");
                         Application.OpenURL(data.ToString("url"));
@@ -243,7 +243,7 @@ namespace CyveTix.Game.Utility
                     {
                         StoreUtility.OpenStore(data.ToString("id"));
                     }
-                    if (data.HasField("url"))
+                    else if (data.HasField("url"))
                     {
                         Application.OpenURL(data.ToString("url"));
                     }
@@ -284,7 +284,7 @@ namespace CyveTix.Game.Utility
                 {
                     StoreUtility.OpenStore(data.ToString("id"));
                 }
-                if(data.HasField("url"))
+                else if(data.HasField("url"))
                 {
                     Application.OpenURL(data.ToString("url"));
                 }

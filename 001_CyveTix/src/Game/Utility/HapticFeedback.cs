@@ -173,7 +173,7 @@ namespace CyveTix.Game.Utility
         ///</summary>
         public void vibrate() {
             if(FeedbackEnabled)
-                vibrator.Call("vibrate");
+                vibrate((long)TimeMedium);
         }
 
         // https://developer.android.com/reference/android/os/VibrationEffect.html#VibrationEffect(long,%20int)

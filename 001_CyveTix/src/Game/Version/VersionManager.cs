@@ -20,7 +20,7 @@ namespace CyveTix.Game.Version
         // Key and defaults
         private const string versionKey = "version_game";
         private static int version_min = 0;
-        private static int version_max = 10000;
+        private static int version_max = 10000000;
         private static string id = "";
 
         // Has valid id
@@ -53,16 +53,16 @@ namespace CyveTix.Game.Version
             }
         }
 
-        // Convert version string to integer
+        // Convert version string to integer, two digits for each part after the first
         private static int VersionStringToInt(string version)
         {          
             int value = 0;
             string[] parts = version.Split('.');
-            int scale = 1000;
+            int scale = 1000000;
             for(int i = 0; i < parts.Length; i ++)
             {
                 value += scale * int.Parse(parts[i]);
-                scale = scale / 10;
+                scale = scale / 100;
             }           
             return value;
         }
@@ -106,7 +106,7 @@ namespace CyveTix.Game.Version
                             if (store == StoreUtility.SelectedStore)
                             {                             
                                 version_min = (ver.HasField("version_min")) ? VersionStringToInt(ver.ToString("version_min")) : 0;
-                                version_max = (ver.HasField("version_max")) ? VersionStringToInt(ver.ToString("version_max")) : 10000;
+                                version_max = (ver.HasField("version_max")) ? VersionStringToInt(ver.ToString("version_max")) : 10000000;
                                 id = (ver.HasField("id")) ? ver.ToString("id") : "";
                                 break;
                             }
