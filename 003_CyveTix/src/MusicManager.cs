@@ -162,13 +162,13 @@ public class MusicManager : MonoBehaviour
 		// Remembers the volume before fading out so FadePlay can fade back to it.
 		fadeStopVolume = Volume;
 		// Loads a MusicFade prefab from Resources; the fader destroys itself when the fade ends.
-		GameObject g = Instantiate(MusicFader) as GameObject;
+		GameObject g = Instantiate(MusicFader);
 		g.GetComponent<MusicFade>().Stop(fadeTime);
 	}
 
 	private void FadePlay(float fadeTime = 0.5f)
 	{
-		GameObject g = Instantiate(MusicFader) as GameObject;
+		GameObject g = Instantiate(MusicFader);
 		// If FadeStop never ran, fadeStopVolume is zero and this fades to silence.
 		g.GetComponent<MusicFade>().Play(fadeStopVolume, fadeTime);
 	}
