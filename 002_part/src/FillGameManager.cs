@@ -184,9 +184,7 @@ public class FillGameManager : GameStateManager
 
     private void ReportCurrentScore(int score)
     {
-        bool skillzMatchInProgress = SkillzCrossPlatform.IsMatchInProgress();
-
-        if (skillzMatchInProgress)
+        if (SkillzCrossPlatform.IsMatchInProgress())
             SkillzCrossPlatform.UpdatePlayersCurrentScore(score);
 
     }
