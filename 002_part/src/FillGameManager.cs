@@ -429,9 +429,7 @@ public class FillGameManager : GameStateManager
 
         if (y < 0 || y >= Size) return;
 
-        var r = visitTable[x + y * Size];
-
-        if (r == 1)
+        if (visitTable[x + y * Size] == 1)
         {
             counter++;
 
@@ -458,9 +456,7 @@ public class FillGameManager : GameStateManager
 
             TileBase tile = t.GetTile(p);
 
-            int value = (tile != null) ? 1 : 0;
-            
-            visitTable[p0.x + p0.y * Size] = value;
+            visitTable[p0.x + p0.y * Size] = (tile != null) ? 1 : 0;
         }
 
         int score = 0;
