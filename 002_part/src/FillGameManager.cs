@@ -533,7 +533,7 @@ public class FillGameManager : GameStateManager
     public bool HasTile(Vector2Int cell)
     {
         for (int i = 0; i < ColorCount; i++) {
-            if(GetTile(i + 1, cell) != false) {
+            if(GetTile(i + 1, cell) != null) {
                 return true;
             }
         }
