@@ -94,11 +94,11 @@ namespace CyveTix.Game.Data
 		/// </summary>
 		public void Report(double value)
 		{
-			double currentValue = System.Convert.ToDouble(Values[0]);
-			double lastValue = System.Convert.ToDouble(Values[1]);
-			double bestValue = System.Convert.ToDouble(Values[2]);
-			double worstValue = System.Convert.ToDouble(Values[3]);
-			double emptyValue = System.Convert.ToDouble(Values[4]);
+			double currentValue = Values[0];
+			double lastValue = Values[1];
+			double bestValue = Values[2];
+			double worstValue = Values[3];
+			double emptyValue = Values[4];
 			StatisticsData dat = GameStatistics.GetStatisticsData(this.Id);
 			switch(dat.Sort)
 			{
@@ -237,10 +237,10 @@ namespace CyveTix.Game.Data
 					}
 				}break;
 			}			
-			Values[0] = System.Convert.ToDouble(currentValue);
-			Values[1] = System.Convert.ToDouble(lastValue);
-			Values[2] = System.Convert.ToDouble(bestValue);
-			Values[3] = System.Convert.ToDouble(worstValue);
+			Values[0] = currentValue;
+			Values[1] = lastValue;
+			Values[2] = bestValue;
+			Values[3] = worstValue;
 		}
 
 		/// <summary>
@@ -414,7 +414,7 @@ namespace CyveTix.Game.Data
 
 		public double GetDoubleValue()
 		{
-			return System.Convert.ToDouble(GetValue(0));
+			return GetValue(0);
 		}
 
 		/// <summary>
