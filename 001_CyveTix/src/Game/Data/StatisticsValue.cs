@@ -369,8 +369,8 @@ namespace CyveTix.Game.Data
 			
 			if (format.Contains("tt"))
 			{
-				int tenth = time.Milliseconds/10; // 2 digits, max is 99
-				s = s.Replace("tt",tenth.ToString("00"));
+				int hundredth = time.Milliseconds/10; // 2 digits, max is 99
+				s = s.Replace("tt",hundredth.ToString("00"));
 			}
 			else
 			if (format.Contains("t"))
