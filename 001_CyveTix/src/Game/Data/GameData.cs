@@ -425,27 +425,27 @@ namespace CyveTix.Game.Data
         /// </summary>
         public static GameData Duplicate(GameData data)
         {
-            GameData story = new GameData();
-            story.Name = data.Name;
-            story.Description = data.Description;
-            story.Enabled = data.Enabled;
-            story.GameType = data.GameType;
+            GameData copy = new GameData();
+            copy.Name = data.Name;
+            copy.Description = data.Description;
+            copy.Enabled = data.Enabled;
+            copy.GameType = data.GameType;
 
             for (int i = 0; i < data.Keys.Count; i++)
             {
-                story.Keys.Add(new KeyValuePair() { Key = data.Keys[i].Key, Value = data.Keys[i].Value });
+                copy.Keys.Add(new KeyValuePair() { Key = data.Keys[i].Key, Value = data.Keys[i].Value });
             }
             for (int i = 0; i < data.Statistics.Count; i++)
             {
-                story.Statistics.Add(StatisticsValue.Duplicate(data.Statistics[i]));
+                copy.Statistics.Add(StatisticsValue.Duplicate(data.Statistics[i]));
             }
             for (int i = 0; i < data.Modes.Count; i++)
             {
-                story.Modes.Add(GameMode.Duplicate(data.Modes[i]));
+                copy.Modes.Add(GameMode.Duplicate(data.Modes[i]));
             }
 
 
-            return story;
+            return copy;
         }
 
         /// <summary>

@@ -199,21 +199,21 @@ namespace CyveTix.Game.Data
         /// </summary>
         public static GameMode Duplicate(GameMode mode)
         {
-            GameMode story = new GameMode();
-            story.Name = mode.Name;
-            story.Description = mode.Description;
-            story.Enabled = mode.Enabled;
+            GameMode copy = new GameMode();
+            copy.Name = mode.Name;
+            copy.Description = mode.Description;
+            copy.Enabled = mode.Enabled;
 
             for (int i = 0; i < mode.Keys.Count; i++)
             {
-                story.Keys.Add(new KeyValuePair() { Key = mode.Keys[i].Key, Value = mode.Keys[i].Value });
+                copy.Keys.Add(new KeyValuePair() { Key = mode.Keys[i].Key, Value = mode.Keys[i].Value });
             }
             for (int i = 0; i < mode.Statistics.Count; i++)
             {
-                story.Statistics.Add(StatisticsValue.Duplicate(mode.Statistics[i]));
+                copy.Statistics.Add(StatisticsValue.Duplicate(mode.Statistics[i]));
             }
 
-            return story;
+            return copy;
         }
 
         /// <summary>
