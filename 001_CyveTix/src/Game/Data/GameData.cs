@@ -260,8 +260,7 @@ namespace CyveTix.Game.Data
 
                 foreach (string key in values.fields.Keys)
                 {
-                    double[] array = values.ToArray<double>(key);
-                    SetStatisticsValue(key, array);
+                    SetStatisticsValue(key, values.ToArray<double>(key));
                 }
             }
 
@@ -415,8 +414,7 @@ namespace CyveTix.Game.Data
 
         public string ToJsonString()
         {
-            JSON json = ToJson();
-            return json.serialized;
+            return ToJson().serialized;
         }
 
         /// <summary>

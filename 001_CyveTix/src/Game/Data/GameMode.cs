@@ -150,8 +150,7 @@ namespace CyveTix.Game.Data
 
         public string ToJsonString()
         {
-            JSON json = ToJson();
-            return json.serialized;
+            return ToJson().serialized;
         }
 
         public void FromJson(JSON json)
@@ -162,8 +161,7 @@ namespace CyveTix.Game.Data
 
                 foreach (string key in values.fields.Keys)
                 {
-                    double[] array = values.ToArray<double>(key);
-                    SetStatisticsValue(key, array);
+                    SetStatisticsValue(key, values.ToArray<double>(key));
                 }
             }
         }
