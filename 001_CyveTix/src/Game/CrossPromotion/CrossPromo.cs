@@ -147,8 +147,7 @@ namespace CyveTix.Game.CrossPromotion
 					string content = RemoteSettings.GetString(key);
 					if (!string.IsNullOrEmpty(content))
 					{
-						JSON js = new JSON(content);
-						return js.HasField("promos");
+						return new JSON(content).HasField("promos");
 					}
 				}
 			}
