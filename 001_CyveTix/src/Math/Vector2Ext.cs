@@ -1171,7 +1171,7 @@ namespace CyveTix.Math
                     else break;
                 }
 
-                output[++top] = input[i]; ;
+                output[++top] = input[i];
             }
 
             if (minmax != it)

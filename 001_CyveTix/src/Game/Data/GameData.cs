@@ -133,7 +133,7 @@ namespace CyveTix.Game.Data
 
         public List<GameMode> FindModes(Predicate<GameMode> match)
         {
-            return Modes.FindAll(match); ;
+            return Modes.FindAll(match);
         }
 
         /// <summary>
