@@ -22,16 +22,16 @@ namespace CyveTix.Game.UI
         /// </summary>
         private void ApplySafeArea(Rect area)
         {
-            Vector2 maximum = area.position;
-            Vector2 minimum = area.position + area.size;
+            Vector2 minimum = area.position;
+            Vector2 maximum = area.position + area.size;
 
-            maximum.x /= Screen.width;
-            maximum.y /= Screen.height;
             minimum.x /= Screen.width;
             minimum.y /= Screen.height;
+            maximum.x /= Screen.width;
+            maximum.y /= Screen.height;
 
-            rectTransform.anchorMin = maximum;
-            rectTransform.anchorMax = minimum;
+            rectTransform.anchorMin = minimum;
+            rectTransform.anchorMax = maximum;
         }
     }
 }

@@ -51,18 +51,18 @@ namespace CyveTix.Game.UI
         {
             lastSafeArea = GetSafeArea();
 
-            Vector2 maximum = lastSafeArea.position;
-            Vector2 minimum = lastSafeArea.position + lastSafeArea.size;
+            Vector2 minimum = lastSafeArea.position;
+            Vector2 maximum = lastSafeArea.position + lastSafeArea.size;
 
             // Divides by the canvas pixel size instead of the Screen size. A safe-area y of 100 on
             // a 2000-pixel canvas gives anchorMin.y 0.05.
-            maximum.x /= canvas.pixelRect.width;
-            maximum.y /= canvas.pixelRect.height;
             minimum.x /= canvas.pixelRect.width;
             minimum.y /= canvas.pixelRect.height;
+            maximum.x /= canvas.pixelRect.width;
+            maximum.y /= canvas.pixelRect.height;
 
-            safeAreaTransform.anchorMin = maximum;
-            safeAreaTransform.anchorMax = minimum;
+            safeAreaTransform.anchorMin = minimum;
+            safeAreaTransform.anchorMax = maximum;
         }
 
         public static Rect GetSafeArea()
