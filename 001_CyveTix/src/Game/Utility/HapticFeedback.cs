@@ -55,7 +55,7 @@ namespace CyveTix.Game.Utility
         public static HapticFeedbackLevel HapticLevel
         {
             get {
-                return (HapticFeedbackLevel)PlayerPrefs.GetInt("hapticLevel", 7);
+                return (HapticFeedbackLevel)PlayerPrefs.GetInt("hapticLevel", (int)HapticFeedbackLevel.All);
             }
             set {
                 PlayerPrefs.SetInt("hapticLevel", (int)value);
@@ -210,13 +210,13 @@ namespace CyveTix.Game.Utility
                 switch(type)
                 {
                     case HapticFeedbackType.LIGHT:
-                        CreateOneShot(40);
+                        CreateOneShot(TimeLight);
                         break;
                     case HapticFeedbackType.MEDIUM:
-                        CreateOneShot(60, 25);
+                        CreateOneShot(TimeMedium, 25);
                         break;
                     case HapticFeedbackType.HEAVY:
-                        CreateOneShot(80, 50);
+                        CreateOneShot(TimeHeavy, 50);
                         break;                           
                 }
             }     
