@@ -234,7 +234,7 @@ namespace CyveTix.Game.Utility
 
         public void CreateVibrationEffect(string function, params object[] args) {
             if(FeedbackEnabled && HasAmplitudeControl) {
-                AndroidJavaObject effect = (AndroidJavaObject) vibrationEffect.CallStatic<AndroidJavaObject>(function, args);
+                AndroidJavaObject effect = vibrationEffect.CallStatic<AndroidJavaObject>(function, args);
                 vibrator.Call("vibrate", effect);
             }
         }
