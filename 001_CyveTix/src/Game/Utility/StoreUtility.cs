@@ -122,7 +122,7 @@ namespace CyveTix.Game.Utility
 				case Store.AppleStore:
 				// The editor builds the Apple store URL.
 				case Store.Editor:
-					url = url = "itms-apps://itunes.apple.com/app/id" + appId + "?mt=8";
+					url = "itms-apps://itunes.apple.com/app/id" + appId + "?mt=8";
 					break;
 					
 				case Store.GooglePlay:
