@@ -281,8 +281,7 @@ namespace CyveTix.Game.UI
         public static string SnapShotName(int slot)
         {
             // One file per slot in persistentDataPath. Saving the same slot again overwrites it.
-            string name = Application.persistentDataPath + "/snapshot_" + slot + ".png";
-            return name;
+            return Application.persistentDataPath + "/snapshot_" + slot + ".png";
         }
 
         public void SaveShot(int slot)
