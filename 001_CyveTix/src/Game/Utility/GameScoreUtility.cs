@@ -108,8 +108,7 @@ namespace CyveTix.Game.Utility
         {
             get
             {
-                DateTime time = DateTime.Now;
-                return time.DayOfYear;
+                return DateTime.Now.DayOfYear;
             }
         }
 
